@@ -115,6 +115,119 @@ public static class GlobalDefines
 	public const int LANGUAGE_MAGYAR = 6002;
     public const int LANGUAGE_ITALIAN = 6003;
     public const int LANGUAGE_FRENCH = 6004;
+
+	//NAMES USED BY THE GAMEMANAGER, EACH THE SAME VALUE AS ITS OLDER NAME ABOVE
+	public const int GameState_Nothing = 0;
+	public const int GameState_CallingFBQuestions = GAMESTATE_START;
+	public const int GameState_Logo01 = GAMESTATE_LOGO_01;
+	public const int GameState_Logo02 = GAMESTATE_LOGO_02;
+	public const int GameState_Logo03 = GAMESTATE_LOGO_03;
+	public const int GameState_MainMenu = GAMESTATE_MAINMENU;
+	public const int GameState_SelectMainGame = GAMESTATE_MAINMENU_PLAY;
+	public const int GameState_Options = GAMESTATE_MAINMENU_OPTIONS;
+	public const int GameState_Language = GAMESTATE_MAINMENU_OPTIONS_LANGUAGE;
+	public const int GameState_Trophies = GAMESTATE_MAINMENU_TROPHIES;
+	public const int GameState_Credits = GAMESTATE_MAINMENU_CREDITS;
+	public const int GameState_ProfilePopUp = GAMESTATE_MAINMENU_PROFILES;
+	public const int GameState_StoryStart = GAMESTATE_STORYMODE;
+	public const int GameState_StoryTheGame = GAMESTATE_STORYMODE_ONGOING;
+	public const int GameState_ArcadeStart = GAMESTATE_ARCADEMODE_START;
+	public const int GameState_ArcadeTheGame = GAMESTATE_ARCADEMODE;
+	public const int GameState_PuzzleDailyStart = GAMESTATE_PUZZLEMODE_START;
+	public const int GameState_PuzzleDailyTheGame = GAMESTATE_PUZZLEMODE;
+	public const int GameState_PuzzleStart = GameState_PuzzleDailyStart;
+	public const int GameState_PuzzleFinished = GAMESTATE_PUZZLEMODE_FINISHED;
+
+	public const int GameState_Ending_FC_Nothing = 1000;
+	public const int GameState_Ending_FC_Class_0_Ready = FINISHED_IMMEDIATELY;
+	public const int GameState_Ending_FC_Class_1_BlackShown = FINISHED_WHEN_FADED_OUT;
+	public const int GameState_Ending_FC_Class_3_IngameScrollGoBlackCompleteBlacked = FINISHED_WHEN_FADED_OUT_AND_SCROLLED_OUT;
+	public const int GameState_Ending_FC_Class_4_IngameScrollGo = FINISHED_WHEN_SCROLLED_OUT;
+	public const int GameState_Ending_FC_Class_5_IngameScrollStop = FINISHED_WHEN_SND_ENDS;
+
+	public const int GameState_Starting_FC_Nothing = 1100;
+	public const int GameState_Starting_FC_Class_0_Ready = START_FINISHED_IMMEDIATELY;
+	public const int GameState_Starting_FC_Class_1_BlackShown = START_FINISHED_WHEN_FADED_IN;
+	public const int GameState_Starting_FC_Class_2_BlackCompleteGone = START_FINISHED_WHEN_FADED_IN_AND_SCENE_SCROLLED_IN;
+	public const int GameState_Starting_FC_Class_4_IngameScrollStop = START_FINISHED_WHEN_SCENE_SCROLLED_IN;
+
+	public const int Language_English = LANGUAGE_ENGLISH;
+	public const int Language_French = LANGUAGE_FRENCH;
+	public const int Language_German = LANGUAGE_DEUTSCH;
+	public const int Language_Italian = LANGUAGE_ITALIAN;
+	public const int Language_Hungarian = LANGUAGE_MAGYAR;
+
+	// Language files are named Loka/<prefix>_Lng_<part>.
+	public const string EnglishPrefix = "EN";
+	public const string FrenchPrefix = "FR";
+	public const string GermanPrefix = "DE";
+	public const string ItalianPrefix = "IT";
+	public const string HungarianPrefix = "HU";
+
+	public const int StoryLayoutType_Text = STORYSCENE_SUBS;
+	public const int StoryLayoutType_Puzzle = STORYSCENE_HINTS;
+	public const int StoryLayoutType_Corridor = STORYSCENE_HOT_SPOTS;
+	public const int StoryLayoutType_Transition = STORYSCENE_ONLY_SOUND;
+	public const int StoryLayoutType_Help = STORYSCENE_TUTORIAL;
+	public const int StoryLayoutType_Ingame = STORYSCENE_INGAME;
+
+	public const int StoryPlayerInput_MouseClick = STORYSCENE_INTERACTION_SUB_NEXT;
+	public const int StoryPlayerInput_CorridorLeft = STORYSCENE_INTERACTION_HOTSPOT_0;
+	public const int StoryPlayerInput_CorridorRight = STORYSCENE_INTERACTION_HOTSPOT_1;
+	public const int StoryPlayerInput_CorridorTop = STORYSCENE_INTERACTION_HOTSPOT_2;
+	public const int StoryPlayerInput_Corridor_05 = STORYSCENE_INTERACTION_HOTSPOT_3;
+	public const int StoryPlayerInput_Corridor_02 = STORYSCENE_INTERACTION_HOTSPOT_4;
+	public const int StoryPlayerInput_Corridor_01 = STORYSCENE_INTERACTION_HOTSPOT_5;
+	public const int StoryPlayerInput_CenterButton = STORYSCENE_INTERACTION_TUT_NEXT;
+	public const int StoryPlayerInput_Timer = STORYSCENE_INTERACTION_AUTO;
+	public const int StoryPlayerInput_Ingame_Finished = STORYSCENE_INTERACTION_INGAME_FINISH;
+	public const int StoryPlayerInput_Ingame_Quitted = STORYSCENE_INTERACTION_INGAME_MENU;
+
+	public const int StoryCharacter_Sophia01 = CHARACTER_SOPHIE_01;
+	public const int StoryCharacter_Sophia02 = CHARACTER_SOPHIE_02;
+	public const int StoryCharacter_Sophia03 = CHARACTER_SOPHIE_03;
+	public const int StoryCharacter_Sophia04 = CHARACTER_SOPHIE_04;
+	public const int StoryCharacter_Adam01 = CHARACTER_ADAM_01;
+	public const int StoryCharacter_Adam02 = CHARACTER_ADAM_02;
+
+	// The names StoryScene.GetBackgroundName gives.
+	public const string StoryBackground_Nature = "Nature";
+	public const string StoryBackground_StartingRoom = "Starting Room";
+	public const string StoryBackground_Corridor = "Corridor";
+	public const string StoryBackground_FinalRoom = "FinalRoom";
+
+	public const int StoryBackgroundFeature_None = 0;
+	public const int StoryBackgroundFeature_StartingRoom_Desk = 1;
+	public const int StoryBackgroundFeature_StartingRoom_Board = 2;
+	public const int StoryBackgroundFeature_StartingRoom_Calendar = 3;
+	public const int StoryBackgroundFeature_StartingRoom_Peephole = 4;
+
+	public const string None = "none";
+	public const string StoryMusicContinue = "continue";
+	public const string GameState_StoryNoLevelSaving = "none";
+	public const string StoryGameModeNoGame = "none";
+	// Scene names that no scene file has: a level leading there returns from a corridor or ends the
+	// story.
+	public const string StoryScene_CorridorReturn = "Scenery/CorridorReturn";
+	public const string StoryScene_Credits = "Scenery/Credits";
+
+	public const int MaxPlayerProfiles = 5;
+	public const int MAXHotspots = 6;
+	public const int Trophy_Count = 15;
+
+	public const int Trophy_Relaxed = 0;
+	public const int Trophy_Arcade_1st = 1;
+	public const int Trophy_Arcade_2nd = 2;
+	public const int Trophy_Arcade_3rd = 3;
+	public const int Trophy_Puzzle_Level_0 = 7;
+	public const int Trophy_Puzzle_Level_1 = 8;
+	public const int Trophy_Puzzle_Level_2 = 9;
+	public const int Trophy_Misc_Open_Toilet = 10;
+	public const int Trophy_Misc_GameStartDiffScreen = 11;
+	public const int Trophy_Misc_PaperwithBossname = 12;
+	public const int Trophy_Misc_FinishedGame = 13;
+	public const int Trophy_Misc_HaveRead = 14;
+	public const int Trophy_Misc_GameFinishDiffScreen = 15;
 	
 	//GAMEFIELD	
 	public const int NUMBER_OF_ROWS = 9;

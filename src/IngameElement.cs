@@ -7,6 +7,29 @@ using UnityEngine;
 public class IngameElement : MonoBehaviour, System.ICloneable {
 
 	/// <summary>
+	/// Element types, as stored in map files; 0 is an empty cell and 1 to 7 the plain pieces.
+	/// </summary>
+	public const int ELEM_IDX_NONE = 0;
+	public const int ELEM_IDX_BLUE_SQUARE = 1;
+	public const int ELEM_IDX_GREEN_SPHERE = 2;
+	public const int ELEM_IDX_PURPLE_DIAMOND = 3;
+	public const int ELEM_IDX_BRONZE_TRIANGLE = 4;
+	public const int ELEM_IDX_GOLD_BAR = 5;
+	public const int ELEM_IDX_RED_OCTAGON = 6;
+	public const int ELEM_IDX_GREY_PENTAGON = 7;
+	public const int ELEM_IDX_BOMB = 8;
+	public const int ELEM_IDX_FUSE = 9;
+	public const int ELEM_IDX_ROCK = 10;
+	public const int ELEM_IDX_KEY = 11;
+	public const int ELEM_IDX_PADLOCK = 12;
+	public const int ELEM_IDX_STOPWATCH = 13;
+	public const int ELEM_IDX_GLOWING_RED = 14;
+	public const int ELEM_IDX_DYNAMITE_RED = 15;
+	public const int ELEM_IDX_DYNAMITE_GREEN = 16;
+	public const int ELEM_IDX_DYNAMITE_BLUE = 17;
+	public const int ELEM_IDX_DYNAMITE_YELLOW = 18;
+
+	/// <summary>
 	/// Seconds between Explode and destroying the object.
 	/// </summary>
 	private const float TIME_TO_KEEP_ALIVE = 1.5f;

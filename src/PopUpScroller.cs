@@ -5,6 +5,13 @@ using UnityEngine;
 /// sprites and text, over a set time.
 /// </summary>
 public class PopUpScroller : MonoBehaviour {
+	/// <summary>
+	/// A trophy pop-up stays this long, then goes and is destroyed when FADE_OUT_TIME more has
+	/// passed.
+	/// </summary>
+	public const float POP_UP_STAYTIME = GlobalDefines.TIME_TO_SHOW_TROPHYWINS;
+	public const float FADE_OUT_TIME = GlobalDefines.TIME_TO_WAIT_BEFORE_KILLING_TROPHYWINS - GlobalDefines.TIME_TO_SHOW_TROPHYWINS;
+
 	public float MOVING_IN_TIME = 0.22f;
 	public float MOVING_OUT_TIME = 0.15f;
 
