@@ -12,6 +12,7 @@ namespace UnityEngine
 		internal static List<GameObject> s_Scene = new List<GameObject>();
 		internal static List<Object> s_PendingDestroy = new List<Object>();
 		internal static List<Object> s_Kept = new List<Object>();
+		static Dictionary<string, MethodInfo> s_Methods = new Dictionary<string, MethodInfo>();
 
 		/// <summary>
 		/// Exceptions thrown by the scripts; as in Unity they are logged and the frame goes on.
@@ -192,7 +193,13 @@ namespace UnityEngine
 
 		static void Call(MonoBehaviour behaviour, string method)
 		{
-			MethodInfo info = behaviour.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
+			MethodInfo info;
+			string key = behaviour.GetType().FullName + "." + method;
+			if (!s_Methods.TryGetValue(key, out info))
+			{
+				info = behaviour.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
+				s_Methods[key] = info;
+			}
 			if (info == null)
 			{
 				return;
