@@ -44,9 +44,13 @@ public static class FB
 		}
 		else
 		{
-			IsLoggedIn = true;
-			AccessToken = Guid.NewGuid().ToString("N");
-			AccessTokenExpiresAt = DateTime.UtcNow.AddHours(2);
+			// A user already signed in keeps the token.
+			if (!IsLoggedIn)
+			{
+				IsLoggedIn = true;
+				AccessToken = Guid.NewGuid().ToString("N");
+				AccessTokenExpiresAt = DateTime.UtcNow.AddHours(2);
+			}
 			result.Text = "{\"access_token\":\"" + AccessToken + "\"}";
 		}
 		callback(result);

@@ -31,6 +31,22 @@ public sealed class GameRun : IDisposable
 	}
 
 	/// <summary>
+	/// Skips the logos and creates the named profiles on a first launch, then selects the last:
+	/// the main menu is shown.
+	/// </summary>
+	public static GameRun FirstLaunch(params string[] names)
+	{
+		GameRun run = new GameRun();
+		run.Do("wait 1", "click 1 1", "wait 1");
+		foreach (string name in names)
+		{
+			run.Do("click 770 160", "type " + name, "wait 0.5");
+		}
+		run.Do("click 250 160", "wait 1");
+		return run;
+	}
+
+	/// <summary>
 	/// A launch whose one profile stands at the given scene and level, in the story chosen
 	/// (timed or relaxed) with its tutorial shown.
 	/// </summary>

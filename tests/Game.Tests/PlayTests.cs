@@ -10,8 +10,8 @@ public class PlayTests
 
 	static GameRun Launch(string mode)
 	{
-		GameRun run = new GameRun();
-		run.Do("wait 1", "click 1 1", "wait 1", "click 770 160", "type Ada", "wait 0.5", "click 250 160", "wait 1", "click 640 440", "wait 1", mode, "wait 2");
+		GameRun run = GameRun.FirstLaunch("Ada");
+		run.Do("click 640 440", "wait 1", mode, "wait 2");
 		return run;
 	}
 

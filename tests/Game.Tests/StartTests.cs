@@ -17,21 +17,6 @@ public class StartTests
 		return GameRun.Find(name).GetComponent<tk2dSprite>().color.a;
 	}
 
-	/// <summary>
-	/// Skips the logos and creates the named profiles on a first launch, then selects the last.
-	/// </summary>
-	static GameRun FirstLaunch(params string[] names)
-	{
-		GameRun run = new GameRun();
-		run.Do("wait 1", "click 1 1", "wait 1");
-		foreach (string name in names)
-		{
-			run.Do(New, "type " + name, "wait 0.5");
-		}
-		run.Do(Select, "wait 1");
-		return run;
-	}
-
 	[Fact]
 	public void LogosFollowEachOtherThenTheProfilesOpenOnAFirstLaunchAndTheMenuLater()
 	{
@@ -66,7 +51,7 @@ public class StartTests
 	public void ProfilesAreAddedSelectedDeletedAndKept()
 	{
 		string data;
-		using (GameRun run = FirstLaunch("Ada", "Bob"))
+		using (GameRun run = GameRun.FirstLaunch("Ada", "Bob"))
 		{
 			data = run.Data;
 			Assert.Equal("Welcome, Bob", GameRun.Text("ChangePlayer_Click"));
@@ -98,7 +83,7 @@ public class StartTests
 	[Fact]
 	public void DeletingTheActiveLastProfileFallsBackToTheFirst()
 	{
-		using (GameRun run = FirstLaunch("Ada", "Bob", "Cy"))
+		using (GameRun run = GameRun.FirstLaunch("Ada", "Bob", "Cy"))
 		{
 			run.Do(ChangePlayer, "wait 1", "click 640 580", Delete, "wait 1", Yes, "wait 1");
 			run.Do("click 640 580", Delete, "wait 1", Yes, "wait 1");
@@ -111,7 +96,7 @@ public class StartTests
 	[Fact]
 	public void WithFiveProfilesNewIsDimmedAndDoesNothing()
 	{
-		using (GameRun run = FirstLaunch("A", "B", "C", "D", "E"))
+		using (GameRun run = GameRun.FirstLaunch("A", "B", "C", "D", "E"))
 		{
 			run.Do(ChangePlayer, "wait 1");
 			Assert.Equal(0.4f, Alpha("Profile_Button_03"));
@@ -124,7 +109,7 @@ public class StartTests
 	[Fact]
 	public void MainMenuOpensEachScreenAndBackQuits()
 	{
-		using (GameRun run = FirstLaunch("Ada"))
+		using (GameRun run = GameRun.FirstLaunch("Ada"))
 		{
 			Assert.Equal("Play", GameRun.Text("Button_02_Text"));
 			run.Do(Play, "wait 1");
@@ -153,7 +138,7 @@ public class StartTests
 	public void MusicAndSoundSwitchesFlipLabelsAndVolumesAndAreKept()
 	{
 		string data;
-		using (GameRun run = FirstLaunch("Ada"))
+		using (GameRun run = GameRun.FirstLaunch("Ada"))
 		{
 			data = run.Data;
 			AudioSource music = GameRun.Find("MusicSource").GetComponent<AudioSource>();
@@ -182,7 +167,7 @@ public class StartTests
 	public void PickedLanguageIsStoredAndTurnsEveryText()
 	{
 		string data;
-		using (GameRun run = FirstLaunch("Ada"))
+		using (GameRun run = GameRun.FirstLaunch("Ada"))
 		{
 			data = run.Data;
 			run.Do(Options, "wait 1", "click 640 280", "wait 1");
@@ -208,7 +193,7 @@ public class StartTests
 	[Fact]
 	public void CreditsAwardTheirTrophyOnceAndTrophiesShowWhatIsWon()
 	{
-		using (GameRun run = FirstLaunch("Ada"))
+		using (GameRun run = GameRun.FirstLaunch("Ada"))
 		{
 			run.Do(Credits, "wait 0.5");
 			Assert.Equal("Trophy_14", GameRun.SpriteName("TrophyWon_Image"));
@@ -237,7 +222,7 @@ public class StartTests
 	[Fact]
 	public void MenuThemeStartsAtLaunchAndStaysAcrossTheMenus()
 	{
-		using (GameRun run = FirstLaunch("Ada"))
+		using (GameRun run = GameRun.FirstLaunch("Ada"))
 		{
 			AudioSource music = GameRun.Find("MusicSource").GetComponent<AudioSource>();
 			run.Do(Options, "wait 1", "back", "wait 1", Trophies, "wait 1", Close, "wait 1");
