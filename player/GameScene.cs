@@ -238,7 +238,7 @@ public static class GameScene
 	}
 
 	/// <summary>
-	/// A blank sprite named after its object.
+	/// A blank sprite of the given size, centred on its position.
 	/// </summary>
 	static tk2dSprite Sprite(string name, GameObject parent, float x, float y, float width, float height)
 	{

@@ -44,7 +44,19 @@ public static class Program
 	public static bool Run(string command)
 	{
 		string[] words = command.Split(' ', 2);
-		float[] n = Array.ConvertAll(words.Length > 1 && words[0] != "type" ? words[1].Split(' ', StringSplitOptions.RemoveEmptyEntries) : new string[0], s => float.Parse(s, CultureInfo.InvariantCulture));
+		float[] n;
+		try
+		{
+			n = Array.ConvertAll(words.Length > 1 && words[0] != "type" ? words[1].Split(' ', StringSplitOptions.RemoveEmptyEntries) : new string[0], s => float.Parse(s, CultureInfo.InvariantCulture));
+		}
+		catch (FormatException)
+		{
+			n = new float[0];
+		}
+		if (n.Length < (words[0] == "drag" ? 4 : words[0] == "click" ? 2 : words[0] == "wait" ? 1 : 0))
+		{
+			words[0] = "?";
+		}
 		switch (words[0])
 		{
 			case "click":
