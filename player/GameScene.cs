@@ -94,24 +94,15 @@ public static class GameScene
 
 		Labels(Button("Credits_Button", Popup("CreditsPopUp", -360), 0, -260, 200, 60), "Credits_Button");
 
-		GameObject delete = Popup("DeleteQuestionPopUp", -360);
-		Text("DeleteQuestion_Text", delete, 0, 60);
-		Labels(Button("DeleteQuestion_Button_01", delete, -150, -60, 200, 60), "DeleteQuestion_Button_01");
-		Labels(Button("DeleteQuestion_Button_02", delete, 150, -60, 200, 60), "DeleteQuestion_Button_02");
+		Question("DeleteQuestionPopUp", "DeleteQuestion");
 
 		GameObject puzzleFinished = Popup("PuzzleFinishedPopUp", -360);
 		Text("PuzzleFinished_Text", puzzleFinished, 0, 60);
 		Labels(Button("PuzzleFinished_Button", puzzleFinished, 0, -100, 200, 60), "PuzzleFinished_Btn");
 
-		GameObject safety = Popup("SafetyQuestionPopUp", -360);
-		Text("SafetyQuestion_Text", safety, 0, 60);
-		Labels(Button("SafetyQuestion_Button_01", safety, -150, -60, 200, 60), "SafetyQuestion_Button_01");
-		Labels(Button("SafetyQuestion_Button_02", safety, 150, -60, 200, 60), "SafetyQuestion_Button_02");
+		Question("SafetyQuestionPopUp", "SafetyQuestion");
 
-		GameObject timesUp = Popup("TimesUpPopUp", -360);
-		Text("TimesUp_Text", timesUp, 0, 60);
-		Labels(Button("TimesUp_Button_01", timesUp, -150, -60, 200, 60), "TimesUp_Button_01");
-		Labels(Button("TimesUp_Button_02", timesUp, 150, -60, 200, 60), "TimesUp_Button_02");
+		Question("TimesUpPopUp", "TimesUp");
 
 		Button("Appoxee_Button", null, 1200, 660, 80, 80);
 		Add("AppoxeeManager").AddComponent<AppoxeeManager>();
@@ -266,6 +257,17 @@ public static class GameScene
 	{
 		Text(prefix + "_Text", button, 0, 0);
 		Text(prefix + "_Text_Shadow", button, 2, -2);
+	}
+
+	/// <summary>
+	/// A question: its text, and its two answers, the first on the left.
+	/// </summary>
+	static void Question(string popup, string prefix)
+	{
+		GameObject question = Popup(popup, -360);
+		Text(prefix + "_Text", question, 0, 60);
+		Labels(Button(prefix + "_Button_01", question, -150, -60, 200, 60), prefix + "_Button_01");
+		Labels(Button(prefix + "_Button_02", question, 150, -60, 200, 60), prefix + "_Button_02");
 	}
 
 	/// <summary>
