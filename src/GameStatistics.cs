@@ -1,6 +1,6 @@
 /// <summary>
-/// The values StoryScene reads and writes. Each is the same value as its GlobalDefines name, so a
-/// value GameManager passes in is the one StoryScene compares with.
+/// The values StoryScene reads and writes. One set to a GlobalDefines name has that name's value,
+/// so a value GameManager passes in is the one StoryScene compares with.
 /// </summary>
 public static class GameStatistics
 {

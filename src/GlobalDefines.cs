@@ -116,7 +116,7 @@ public static class GlobalDefines
     public const int LANGUAGE_ITALIAN = 6003;
     public const int LANGUAGE_FRENCH = 6004;
 
-	//NAMES USED BY THE GAMEMANAGER, EACH THE SAME VALUE AS ITS OLDER NAME ABOVE
+	//NAMES USED BY THE GAMEMANAGER; ONE SET TO AN OLDER NAME ABOVE HAS THAT NAME'S VALUE
 	public const int GameState_Nothing = 0;
 	public const int GameState_CallingFBQuestions = GAMESTATE_START;
 	public const int GameState_Logo01 = GAMESTATE_LOGO_01;

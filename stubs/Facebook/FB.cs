@@ -1,5 +1,5 @@
 // Stand-in for the Facebook SDK for Unity (a sign-in service): FB signs in and out at once, and its
-// request dialog answers with the recipients a test or the host picked.
+// request dialog answers with the recipients a caller or a test put in DialogRecipients.
 using System;
 using System.Collections.Generic;
 
@@ -20,7 +20,8 @@ public static class FB
 	public static DateTime AccessTokenExpiresAt;
 
 	/// <summary>
-	/// The recipients picked in the next request dialog; empty means the dialog is cancelled.
+	/// Set by a caller or a test: the recipients of the next request dialog; none, as when nothing
+	/// sets them, means the dialog is cancelled.
 	/// </summary>
 	public static List<string> DialogRecipients = new List<string>();
 

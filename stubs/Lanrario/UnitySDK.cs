@@ -17,13 +17,10 @@ namespace com.lanrario.sdk
 		static UnitySDK s_Instance;
 
 		public bool IsAuthenticated;
-		public string gameId;
-		public Dictionary<string, int> achievements = new Dictionary<string, int>();
-		public Dictionary<string, int> scores = new Dictionary<string, int>();
 		/// <summary>
-		/// What the user was told of and what was posted: "achievement KEY" or "score BOARD SCORE".
+		/// Each achievement and score call as it came: the method and its arguments.
 		/// </summary>
-		public List<string> notifications = new List<string>();
+		public List<string> calls = new List<string>();
 		public string lastSave;
 		public bool socialBarEnabled;
 		public int socialBarPosition;
@@ -58,48 +55,37 @@ namespace com.lanrario.sdk
 
 		public void authenticateGame(string id, string key)
 		{
-			gameId = id;
 			IsAuthenticated = !string.IsNullOrEmpty(id) && !string.IsNullOrEmpty(key);
 		}
 
 		public void awardAchievement(string key)
 		{
-			awardAchievement(key, 1, true);
+			calls.Add(string.Join(" ", "awardAchievement", key));
 		}
 
 		public void awardAchievement(string key, int count)
 		{
-			awardAchievement(key, count, true);
+			calls.Add(string.Join(" ", "awardAchievement", key, count));
 		}
 
 		public void awardAchievement(string key, bool shouldNotify)
 		{
-			awardAchievement(key, 1, shouldNotify);
+			calls.Add(string.Join(" ", "awardAchievement", key, shouldNotify));
 		}
 
 		public void awardAchievement(string key, int count, bool shouldNotify)
 		{
-			int awarded;
-			achievements.TryGetValue(key, out awarded);
-			achievements[key] = awarded + count;
-			if (shouldNotify)
-			{
-				notifications.Add("achievement " + key);
-			}
+			calls.Add(string.Join(" ", "awardAchievement", key, count, shouldNotify));
 		}
 
 		public void submitScore(string leaderboard, int score)
 		{
-			submitScore(leaderboard, score, false);
+			calls.Add(string.Join(" ", "submitScore", leaderboard, score));
 		}
 
 		public void submitScore(string leaderboard, int score, bool shouldNotify)
 		{
-			scores[leaderboard] = score;
-			if (shouldNotify)
-			{
-				notifications.Add("score " + leaderboard + " " + score);
-			}
+			calls.Add(string.Join(" ", "submitScore", leaderboard, score, shouldNotify));
 		}
 
 		public void save(string state)

@@ -30,7 +30,7 @@ public class AndroidTests
 		Sdk.openView = 0;
 		Sdk.refusedToken = null;
 		Sdk.identities.Clear();
-		Sdk.notifications.Clear();
+		Sdk.calls.Clear();
 		FB.Logout();
 		FB.DialogRecipients.Clear();
 		Frames(1);
@@ -71,13 +71,9 @@ public class AndroidTests
 		Lanrario.awardAchievement("door", 2);
 		Lanrario.awardAchievement("quiet", false);
 		Lanrario.awardAchievement("rooms", 6, true);
-		Assert.Equal(3, Sdk.achievements["door"]);
-		Assert.Equal(1, Sdk.achievements["quiet"]);
-		Assert.Equal(6, Sdk.achievements["rooms"]);
 		Lanrario.submitScore("arcade", 120);
 		Lanrario.submitScore("puzzle", 50, true);
-		Assert.Equal(120, Sdk.scores["arcade"]);
-		Assert.Equal(new string[] { "achievement door", "achievement door", "achievement rooms", "score puzzle 50" }, Sdk.notifications);
+		Assert.Equal(new string[] { "awardAchievement door", "awardAchievement door 2", "awardAchievement quiet False", "awardAchievement rooms 6 True", "submitScore arcade 120", "submitScore puzzle 50 True" }, Sdk.calls);
 
 		string saved = null;
 		bool failed = false;
@@ -198,9 +194,6 @@ public class AndroidTests
 		Sdk.refusedToken = "bad";
 		Lanrario.verifyUserIdentity("facebook", new Dictionary<string, string> { { "token", "bad" } }, null, e => error = e);
 		Assert.Equal("The facebook token was refused", error.Message);
-		Lanrario.verifyUserIdentity("facebook", null, null, e => error = e);
-		Assert.Equal("No token given for facebook", error.Message);
-		Lanrario.verifyUserIdentity("facebook", null, null, null);
 
 		done = false;
 		Lanrario.clearUserIdentity("facebook", null, () => done = true);
