@@ -28,7 +28,8 @@ public static class Program
 		string line;
 		while (!Host.QuitRequested && (line = Console.ReadLine()) != null)
 		{
-			if (!Run(line.Trim()))
+			// From a '#' on, a line is a comment, as in the README's command blocks.
+			if (!Run(line.Split('#')[0].Trim()))
 			{
 				break;
 			}
