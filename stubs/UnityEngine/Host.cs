@@ -101,7 +101,6 @@ namespace UnityEngine
 		public static void RunFrame()
 		{
 			Time.Advance();
-			List<MonoBehaviour> started = new List<MonoBehaviour>();
 			bool starting = true;
 			while (starting)
 			{
