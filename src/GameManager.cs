@@ -1324,10 +1324,12 @@ public class GameManager : MonoBehaviour
                     }
 
                     // Background feature objects all share this name, so one lookup removes
-                    // whichever one is present.
+                    // whichever one is present. None is shown then, so resuming the scene creates
+                    // it again.
                     if (GameObject.Find("BackgroundFeature") != null)
                     {
                         DestroyImmediate(GameObject.Find("BackgroundFeature"));
+                        m_BackgroundFeatureShown = GlobalDefines.StoryBackgroundFeature_None;
                     }
                 }
                 break;

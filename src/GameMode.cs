@@ -194,10 +194,8 @@ public class GameMode
 					if(str.Split('=')[1] == "0") m_HasPredefined = false; else m_HasPredefined = true;
 					break;
                 case "GM_NxtLevelName":
-                    m_NxtLevelName = str.Split('=')[1];
-                    // Removes the literal text "AfterSound_Lvl=", but Split has already cut the
-                    // value at the second '=', so it only applies to a value that contains it
-                    // without that '='.
+                    m_NxtLevelName = str.Substring(str.IndexOf('=') + 1);
+                    // Removes the literal text "AfterSound_Lvl=" that the value may start with.
                     m_NxtLevelName = m_NxtLevelName.Replace(@"AfterSound_Lvl=", string.Empty);
                     m_NxtLevelName = m_NxtLevelName.Replace(@"\\Data\\", string.Empty);
 					m_NxtLevelName = m_NxtLevelName.Replace(@"\\", @"/");

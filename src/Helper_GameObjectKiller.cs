@@ -8,7 +8,7 @@ public class Helper_GameObjectKiller : MonoBehaviour
 	private float m_KillStartTime;
 	private bool m_Killing;
 	
-	void Start()
+	void Awake()
 	{
 		m_Killing = false;
 	}

@@ -52,10 +52,10 @@ public class InputHelper : MonoBehaviour {
 	}
 
     /// <summary>
-    /// Throws if no keyboard was ever opened, because onscreenKeys is still null.
+    /// True too when no keyboard was ever opened.
     /// </summary>
     public static bool OnScreenKeyboardWasClosed() {
-		return !onscreenKeys.active;
+		return onscreenKeys == null || !onscreenKeys.active;
 	}
 
     public static string GetOnScreenKeyboardInput() {

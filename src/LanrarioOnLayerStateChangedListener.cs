@@ -24,6 +24,6 @@ public class LanrarioOnLayerStateChangedListener : AndroidJavaProxy
 
 	internal bool equals (AndroidJavaObject other)
 	{
-		return this == other;
+		return base.equals(other);
 	}
 }

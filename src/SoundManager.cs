@@ -263,6 +263,7 @@ public class SoundManager : MonoBehaviour {
             else
             {
                 Debug.LogWarning("Clip not found in Resources: " + sndName);
+                return;
             }
         }
         
@@ -277,6 +278,7 @@ public class SoundManager : MonoBehaviour {
             else
             {
                 Debug.LogWarning("Clip not found in Resources: " + sndName);
+                return;
             }
         }
         
@@ -376,16 +378,18 @@ public class SoundManager : MonoBehaviour {
     //Volume of the voice goes to 0, this function should be called as rarely as possible since it's not smooth
     public void StopVoice()
     {
-        // Only the active source's volume is zeroed. The clip keeps playing silently, and the next
-        // voice request still cross-fades from it.
+        // Only the active source is silenced and stopped, so the next voice request's fade and a
+        // volume change leave it quiet.
         if(m_VoiceActive == 1)
         {
             m_VoiceSource1.volume = 0.0f;
+            m_VoiceSource1.Stop();
         }
         
         else
         {
             m_VoiceSource2.volume = 0.0f;
+            m_VoiceSource2.Stop();
         }
     }
     
@@ -426,6 +430,7 @@ public class SoundManager : MonoBehaviour {
             else
             {
                 Debug.LogWarning("Clip not found in Resources: " + sndName);
+                return;
             }
         }
         
@@ -440,6 +445,7 @@ public class SoundManager : MonoBehaviour {
             else
             {
                 Debug.LogWarning("Clip not found in Resources: " + sndName);
+                return;
             }
         }
         

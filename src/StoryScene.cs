@@ -167,7 +167,8 @@ public class StoryScene : System.ICloneable
 	
 	/// <summary>
 	/// An empty levelToShow keeps the current m_LevelToLoad. This scene is changed too, since the
-	/// level is set before cloning.
+	/// level is set before cloning. A given level is loaded whatever the saved input, since the
+	/// copy then takes the input that makes ActivateGameMode keep m_LevelToLoad.
 	/// </summary>
 	public StoryScene GetSceneCopyWithStartedGameMode (string levelToShow) {
 		if(levelToShow != string.Empty) {
@@ -175,6 +176,10 @@ public class StoryScene : System.ICloneable
 		}
 		
 		StoryScene newScene = this.Clone();
+		
+		if(levelToShow != string.Empty) {
+			newScene.m_InputSave = GameStatistics.INPUT_FINISHSEQ;
+		}
 		
 		newScene.ActivateGameMode();
 		

@@ -10,7 +10,7 @@ namespace GalneLia {
 
 		private Queue<Action> postedActions = new Queue<Action>();
 
-		void Start(){
+		void Awake(){
 			lock (this) {
 				postedActions = new Queue<Action>();
 			}

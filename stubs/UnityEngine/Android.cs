@@ -168,6 +168,14 @@ namespace UnityEngine
 		{
 			return Invoke(this, GetType(), methodName, args, BindingFlags.Instance);
 		}
+
+		/// <summary>
+		/// Java's equals: true when the Java object behind the wrapper is this proxy.
+		/// </summary>
+		public virtual bool equals(AndroidJavaObject obj)
+		{
+			return obj != null && obj.m_Object == m_Object;
+		}
 	}
 
 	public struct jvalue

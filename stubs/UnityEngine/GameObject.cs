@@ -74,6 +74,7 @@ namespace UnityEngine
 			}
 			Component component = (Component)Activator.CreateInstance(type, true);
 			Add(component);
+			Host.Awake(component);
 			return component;
 		}
 

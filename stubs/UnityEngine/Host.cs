@@ -161,6 +161,17 @@ namespace UnityEngine
 			}
 		}
 
+		/// <summary>
+		/// Awake, as Unity calls it on a behaviour that is added or instantiated.
+		/// </summary>
+		internal static void Awake(Component component)
+		{
+			if (component is MonoBehaviour)
+			{
+				Call((MonoBehaviour)component, "Awake");
+			}
+		}
+
 		static List<MonoBehaviour> Behaviours()
 		{
 			List<MonoBehaviour> all = new List<MonoBehaviour>();

@@ -80,5 +80,16 @@ public class BuildTests
 		Assert.Equal("Scenery/After", scene.NextScene());
 		scene.RegisterPlayerInput(GlobalDefines.StoryPlayerInput_Timer);
 		Assert.Equal("Scenery/After", scene.NextScene());
+
+		GameRun.Level("Next", "GM_NxtLevelName=AfterSound_Lvl=\\\\Data\\\\Levels\\\\L02.egm", "GM_TutorialIndex=Tut_00");
+		using (GameRun run = new GameRun())
+		{
+			scene = new StoryScene(run.Game);
+			scene.LoadSceneFromFile("TestData/Hotspots");
+			scene.RegisterPlayerInput(GlobalDefines.StoryPlayerInput_CorridorRight);
+			StoryScene level = scene.GetSceneCopyWithStartedGameMode("TestData/Next");
+			Assert.Equal("TestData/Next", level.GetLevelFileName());
+			Assert.Equal("Levels/L02", level.GetGameMode().GetNextLevel());
+		}
 	}
 }

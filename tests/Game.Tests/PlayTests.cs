@@ -177,8 +177,9 @@ public class PlayTests
 	[Fact]
 	public void MenuButtonAsksAndYesLeavesTheLevel()
 	{
-		using (GameRun run = GameRun.AtLevel("Levels/L01"))
+		using (GameRun run = GameRun.AtLevel("Levels/L01", true, "Scenery/02"))
 		{
+			Assert.NotNull(GameRun.Find("BackgroundFeature"));
 			run.Do(Close, "wait 1", "click 120 340", "wait 1");
 			Assert.True(GameRun.Shown("SafetyQuestionPopUp"));
 			Assert.Equal("Leave this level?", GameRun.Text("SafetyQuestion_Text"));
@@ -188,6 +189,11 @@ public class PlayTests
 			run.Do("click 120 340", "wait 1", "click 490 300", "wait 2");
 			Assert.True(GameRun.Shown("MainMenu"));
 			Assert.Equal("Levels/L01", run.Game.CurrentPlayerProfile().GetCurrentLevel());
+			Assert.Null(GameRun.Find("BackgroundFeature"));
+
+			run.Do("click 640 440", "wait 1", "click 640 520", "wait 2");
+			Assert.True(GameRun.Shown("CenterPopUp"));
+			Assert.NotNull(GameRun.Find("BackgroundFeature"));
 		}
 	}
 

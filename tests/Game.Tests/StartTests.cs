@@ -44,12 +44,19 @@ public class StartTests
 			Assert.Equal("Welcome, Ada", GameRun.Text("ChangePlayer_Click"));
 			run.Do("wait 4.5");
 			Assert.Null(GameRun.Find("Logos"));
+
+			new GameObject("Effect").AddComponent<Helper_GameObjectKiller>().KillMe();
+			run.Do("wait 4.5");
+			Assert.Null(GameRun.Find("Effect"));
 		}
 	}
 
 	[Fact]
 	public void ProfilesAreAddedSelectedDeletedAndKept()
 	{
+		typeof(InputHelper).GetField("onscreenKeys", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, null);
+		Assert.True(InputHelper.OnScreenKeyboardWasClosed());
+
 		string data;
 		using (GameRun run = GameRun.FirstLaunch("Ada", "Bob"))
 		{
