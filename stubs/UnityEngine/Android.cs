@@ -172,7 +172,7 @@ namespace UnityEngine
 		/// <summary>
 		/// Java's equals: true when the Java object behind the wrapper is this proxy.
 		/// </summary>
-		public virtual bool equals(AndroidJavaObject obj)
+		public bool equals(AndroidJavaObject obj)
 		{
 			return obj != null && obj.m_Object == m_Object;
 		}
