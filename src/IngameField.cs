@@ -506,7 +506,8 @@ public class IngameField : MonoBehaviour
 
             // Modes without undo or reset reshuffle by themselves once no move exists and the
             // board has been idle 0.3 s. The match counters are saved around MakeReset because
-            // CreateField zeroes them through ResetField, so progress survives the reshuffle.
+            // CreateField zeroes them through ResetField, so progress survives the reshuffle; nor
+            // is it taken for a retry, which restarts the arcade count.
             if (!m_ElementSwappingPossible && Time.time - m_LastActionTime > 0.3f)
             {
                 int backupNumberOfMatches = m_MatchedElements;
@@ -514,6 +515,7 @@ public class IngameField : MonoBehaviour
                 MakeReset();
                 m_MatchedElements = backupNumberOfMatches;
                 m_Matched7thElements = backupNumber7thMatches;
+                m_HasResetted = false;
 
                 m_NoMovesTextShown = true;
 

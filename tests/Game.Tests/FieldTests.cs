@@ -201,6 +201,7 @@ public class FieldTests
 			run.Until(() => GameRun.Find("Ingame_NoMovesText").renderer.enabled, 5);
 			Assert.Equal("No more moves! The board is shuffled.", GameRun.Text("Ingame_NoMovesText"));
 			Assert.Equal(GameRun.Parse(OneMove), GameRun.Board());
+			Assert.False(GameRun.Find("Ingame_Frame").GetComponent<IngameField>().HasReset());
 			run.Do("wait 0.2");
 			Assert.Equal(0.2f, GameRun.Bar("Ingame_ProgressBar"), 3);
 			run.Do("wait 2");
