@@ -53,6 +53,7 @@ namespace UnityEngine
 		{
 			component.m_GameObject = this;
 			m_Components.Add(component);
+			Host.Awake(component);
 		}
 
 		/// <summary>
@@ -74,7 +75,6 @@ namespace UnityEngine
 			}
 			Component component = (Component)Activator.CreateInstance(type, true);
 			Add(component);
-			Host.Awake(component);
 			return component;
 		}
 

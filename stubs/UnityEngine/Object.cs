@@ -87,7 +87,6 @@ namespace UnityEngine
 						((MonoBehaviour)field).ResetCopy();
 					}
 					copy.Add(field);
-					Host.Awake(field);
 				}
 			}
 			foreach (Transform child in original.transform.m_Children)
