@@ -148,40 +148,40 @@ public class IngameElement : MonoBehaviour, System.ICloneable {
 		}
 
 		// The swapping lasts 0.15 seconds
-		if (Time.time - m_SwapStartTime < 0.15f){
+		if (Time.time - m_SwapStartTime < GlobalDefines.TIME_TO_SWAP_TWO_ELEMENTS){
 			// Linear progress from 0 to 1 over 0.15 s; e.g. 0.075 s in gives 0.5, i.e. 34 of the
 			// 68 units.
-			float amountMoved = (Time.time - m_SwapStartTime) / 0.15f;
+			float amountMoved = (Time.time - m_SwapStartTime) / GlobalDefines.TIME_TO_SWAP_TWO_ELEMENTS;
 			switch (m_SwapDirection) {
-			case 1:
-				gameObject.transform.position = new Vector3(m_SwapInitialPosition.x, m_SwapInitialPosition.y + (amountMoved * 68), m_SwapInitialPosition.z);
+			case GlobalDefines.DIRECTION_N:
+				gameObject.transform.position = new Vector3(m_SwapInitialPosition.x, m_SwapInitialPosition.y + (amountMoved * GlobalDefines.ROW_SPACING), m_SwapInitialPosition.z);
 				break;
-			case 2:
-				gameObject.transform.position = new Vector3(m_SwapInitialPosition.x + (amountMoved * 68), m_SwapInitialPosition.y, m_SwapInitialPosition.z);
+			case GlobalDefines.DIRECTION_E:
+				gameObject.transform.position = new Vector3(m_SwapInitialPosition.x + (amountMoved * GlobalDefines.COL_SPACING), m_SwapInitialPosition.y, m_SwapInitialPosition.z);
 				break;
-			case 3:
-				gameObject.transform.position = new Vector3(m_SwapInitialPosition.x, m_SwapInitialPosition.y - (amountMoved * 68), m_SwapInitialPosition.z);
+			case GlobalDefines.DIRECTION_S:
+				gameObject.transform.position = new Vector3(m_SwapInitialPosition.x, m_SwapInitialPosition.y - (amountMoved * GlobalDefines.ROW_SPACING), m_SwapInitialPosition.z);
 				break;
-			case 4:
-				gameObject.transform.position = new Vector3(m_SwapInitialPosition.x - (amountMoved * 68), m_SwapInitialPosition.y, m_SwapInitialPosition.z);
+			case GlobalDefines.DIRECTION_W:
+				gameObject.transform.position = new Vector3(m_SwapInitialPosition.x - (amountMoved * GlobalDefines.COL_SPACING), m_SwapInitialPosition.y, m_SwapInitialPosition.z);
 				break;
 			}
 		} else {
 			// Ensure the precision of the swap after finish moving
 			switch (m_SwapDirection) {
-			case 1:
+			case GlobalDefines.DIRECTION_N:
 				// The last frame can overshoot 0.15 s, so the position is snapped to exactly one
 				// tile away instead of using the interpolated value.
-				gameObject.transform.position = new Vector3(m_SwapInitialPosition.x, m_SwapInitialPosition.y + 68, m_SwapInitialPosition.z);
+				gameObject.transform.position = new Vector3(m_SwapInitialPosition.x, m_SwapInitialPosition.y + GlobalDefines.ROW_SPACING, m_SwapInitialPosition.z);
 				break;
-			case 2:
-				gameObject.transform.position = new Vector3(m_SwapInitialPosition.x + 68, m_SwapInitialPosition.y, m_SwapInitialPosition.z);
+			case GlobalDefines.DIRECTION_E:
+				gameObject.transform.position = new Vector3(m_SwapInitialPosition.x + GlobalDefines.COL_SPACING, m_SwapInitialPosition.y, m_SwapInitialPosition.z);
 				break;
-			case 3:
-				gameObject.transform.position = new Vector3(m_SwapInitialPosition.x, m_SwapInitialPosition.y - 68, m_SwapInitialPosition.z);
+			case GlobalDefines.DIRECTION_S:
+				gameObject.transform.position = new Vector3(m_SwapInitialPosition.x, m_SwapInitialPosition.y - GlobalDefines.ROW_SPACING, m_SwapInitialPosition.z);
 				break;
-			case 4:
-				gameObject.transform.position = new Vector3(m_SwapInitialPosition.x - 68, m_SwapInitialPosition.y, m_SwapInitialPosition.z);
+			case GlobalDefines.DIRECTION_W:
+				gameObject.transform.position = new Vector3(m_SwapInitialPosition.x - GlobalDefines.COL_SPACING, m_SwapInitialPosition.y, m_SwapInitialPosition.z);
 				break;
 			}
 			m_IsSwapping = false;
@@ -198,24 +198,24 @@ public class IngameElement : MonoBehaviour, System.ICloneable {
 		}
 
 		// This already takes into acount the increase and decrease in movement
-		if (Time.time - m_ErrorSwapStartTime < 0.2f){
-			float amountMoved = (Time.time - m_ErrorSwapStartTime) / 0.2f;
+		if (Time.time - m_ErrorSwapStartTime < GlobalDefines.TIME_TO_ERROR_SWAP){
+			float amountMoved = (Time.time - m_ErrorSwapStartTime) / GlobalDefines.TIME_TO_ERROR_SWAP;
 			// First half of the 0.2 s bounce goes out a full tile at double speed: t=0.25 gives
 			// amountMoved 0.5, i.e. 34 units out.
 			if (amountMoved < 0.5f) {
 				amountMoved *= 2;
 				switch (m_ErrorSwapDirection) {
-				case 1:
-					gameObject.transform.position = new Vector3(m_ErrorSwapInitialPosition.x, m_ErrorSwapInitialPosition.y + (amountMoved * 68), m_ErrorSwapInitialPosition.z);
+				case GlobalDefines.DIRECTION_N:
+					gameObject.transform.position = new Vector3(m_ErrorSwapInitialPosition.x, m_ErrorSwapInitialPosition.y + (amountMoved * GlobalDefines.ROW_SPACING), m_ErrorSwapInitialPosition.z);
 					break;
-				case 2:
-					gameObject.transform.position = new Vector3(m_ErrorSwapInitialPosition.x + (amountMoved * 68), m_ErrorSwapInitialPosition.y, m_ErrorSwapInitialPosition.z);
+				case GlobalDefines.DIRECTION_E:
+					gameObject.transform.position = new Vector3(m_ErrorSwapInitialPosition.x + (amountMoved * GlobalDefines.COL_SPACING), m_ErrorSwapInitialPosition.y, m_ErrorSwapInitialPosition.z);
 					break;
-				case 3:
-					gameObject.transform.position = new Vector3(m_ErrorSwapInitialPosition.x, m_ErrorSwapInitialPosition.y - (amountMoved * 68), m_ErrorSwapInitialPosition.z);
+				case GlobalDefines.DIRECTION_S:
+					gameObject.transform.position = new Vector3(m_ErrorSwapInitialPosition.x, m_ErrorSwapInitialPosition.y - (amountMoved * GlobalDefines.ROW_SPACING), m_ErrorSwapInitialPosition.z);
 					break;
-				case 4:
-					gameObject.transform.position = new Vector3(m_ErrorSwapInitialPosition.x - (amountMoved * 68), m_ErrorSwapInitialPosition.y, m_ErrorSwapInitialPosition.z);
+				case GlobalDefines.DIRECTION_W:
+					gameObject.transform.position = new Vector3(m_ErrorSwapInitialPosition.x - (amountMoved * GlobalDefines.COL_SPACING), m_ErrorSwapInitialPosition.y, m_ErrorSwapInitialPosition.z);
 					break;
 				}
 			} else {
@@ -225,33 +225,33 @@ public class IngameElement : MonoBehaviour, System.ICloneable {
 				amountMoved *= 2;
 				amountMoved = 1 - amountMoved;
 				switch (m_ErrorSwapDirection) {
-				case 1:
-					gameObject.transform.position = new Vector3(m_ErrorSwapInitialPosition.x, m_ErrorSwapInitialPosition.y + (amountMoved * 68), m_ErrorSwapInitialPosition.z);
+				case GlobalDefines.DIRECTION_N:
+					gameObject.transform.position = new Vector3(m_ErrorSwapInitialPosition.x, m_ErrorSwapInitialPosition.y + (amountMoved * GlobalDefines.ROW_SPACING), m_ErrorSwapInitialPosition.z);
 					break;
-				case 2:
-					gameObject.transform.position = new Vector3(m_ErrorSwapInitialPosition.x + (amountMoved * 68), m_ErrorSwapInitialPosition.y, m_ErrorSwapInitialPosition.z);
+				case GlobalDefines.DIRECTION_E:
+					gameObject.transform.position = new Vector3(m_ErrorSwapInitialPosition.x + (amountMoved * GlobalDefines.COL_SPACING), m_ErrorSwapInitialPosition.y, m_ErrorSwapInitialPosition.z);
 					break;
-				case 3:
-					gameObject.transform.position = new Vector3(m_ErrorSwapInitialPosition.x, m_ErrorSwapInitialPosition.y - (amountMoved * 68), m_ErrorSwapInitialPosition.z);
+				case GlobalDefines.DIRECTION_S:
+					gameObject.transform.position = new Vector3(m_ErrorSwapInitialPosition.x, m_ErrorSwapInitialPosition.y - (amountMoved * GlobalDefines.ROW_SPACING), m_ErrorSwapInitialPosition.z);
 					break;
-				case 4:
-					gameObject.transform.position = new Vector3(m_ErrorSwapInitialPosition.x - (amountMoved * 68), m_ErrorSwapInitialPosition.y, m_ErrorSwapInitialPosition.z);
+				case GlobalDefines.DIRECTION_W:
+					gameObject.transform.position = new Vector3(m_ErrorSwapInitialPosition.x - (amountMoved * GlobalDefines.COL_SPACING), m_ErrorSwapInitialPosition.y, m_ErrorSwapInitialPosition.z);
 					break;
 				}
 			}
 		} else {
 			// All directions end the bounce back at the stored start position.
 			switch (m_ErrorSwapDirection) {
-			case 1:
+			case GlobalDefines.DIRECTION_N:
 				gameObject.transform.position = m_ErrorSwapInitialPosition;
 				break;
-			case 2:
+			case GlobalDefines.DIRECTION_E:
 				gameObject.transform.position = m_ErrorSwapInitialPosition;
 				break;
-			case 3:
+			case GlobalDefines.DIRECTION_S:
 				gameObject.transform.position = m_ErrorSwapInitialPosition;
 				break;
-			case 4:
+			case GlobalDefines.DIRECTION_W:
 				gameObject.transform.position = m_ErrorSwapInitialPosition;
 				break;
 			}
@@ -285,14 +285,14 @@ public class IngameElement : MonoBehaviour, System.ICloneable {
 		}
 
 		// The falling lasts 0.15 seconds per each row to fall
-		if (Time.time - m_FallingStartTime < 0.15f * m_FallingNumberOfRows){
+		if (Time.time - m_FallingStartTime < GlobalDefines.TIME_TO_FALL_ONE_ROW * m_FallingNumberOfRows){
 			// Duration and distance both scale with the row count, so the speed is constant: 3
 			// rows take 0.45 s over 204 units, and at 0.3 s the tile is 136 units down.
-			float amountMoved = (Time.time - m_FallingStartTime) / (0.15f * m_FallingNumberOfRows);
-			gameObject.transform.position = new Vector3(m_FallingInitialPosition.x, m_FallingInitialPosition.y - (amountMoved * (68f * m_FallingNumberOfRows)), m_FallingInitialPosition.z);
+			float amountMoved = (Time.time - m_FallingStartTime) / (GlobalDefines.TIME_TO_FALL_ONE_ROW * m_FallingNumberOfRows);
+			gameObject.transform.position = new Vector3(m_FallingInitialPosition.x, m_FallingInitialPosition.y - (amountMoved * (GlobalDefines.ROW_SPACING * m_FallingNumberOfRows)), m_FallingInitialPosition.z);
 		} else {
 			// Ensure the precision of the fall after finish moving
-			gameObject.transform.position = new Vector3(m_FallingInitialPosition.x, m_FallingInitialPosition.y - (68 * m_FallingNumberOfRows), m_FallingInitialPosition.z);
+			gameObject.transform.position = new Vector3(m_FallingInitialPosition.x, m_FallingInitialPosition.y - (GlobalDefines.ROW_SPACING * m_FallingNumberOfRows), m_FallingInitialPosition.z);
 			m_IsFallingDown = false;
 		}
 	}
