@@ -109,10 +109,10 @@ public class IngameField : MonoBehaviour
     void Start()
     {
         // Create Arrays
-        m_Elements = new IngameElement[11, 9];
-        m_ElementsHistory = new IngameElement[5, 11, 9];
-        m_ElementIsResting = new bool[11, 9];
-        m_WhiteTiles = new bool[11, 9];
+        m_Elements = new IngameElement[GlobalDefines.NUMBER_OF_COLS, GlobalDefines.NUMBER_OF_ROWS];
+        m_ElementsHistory = new IngameElement[GlobalDefines.NUMBER_OF_UNDOS, GlobalDefines.NUMBER_OF_COLS, GlobalDefines.NUMBER_OF_ROWS];
+        m_ElementIsResting = new bool[GlobalDefines.NUMBER_OF_COLS, GlobalDefines.NUMBER_OF_ROWS];
+        m_WhiteTiles = new bool[GlobalDefines.NUMBER_OF_COLS, GlobalDefines.NUMBER_OF_ROWS];
 
         // Find Ingame elements and save components
         IngameFrame = GameObject.Find("Ingame_Elements");
@@ -269,9 +269,9 @@ public class IngameField : MonoBehaviour
 
             if (elementDragged == false)
             {
-                for (int i = 0; i < 11; ++i)
+                for (int i = 0; i < GlobalDefines.NUMBER_OF_COLS; ++i)
                 {
-                    for (int j = 0; j < 9; ++j)
+                    for (int j = 0; j < GlobalDefines.NUMBER_OF_ROWS; ++j)
                     {
                         if (m_Elements[i, j] != null && m_Elements[i, j].gameObject != null && m_Elements[i, j].gameObject.GetComponent<ClickableTK2DSpriteButton>() != null && m_Elements[i, j].gameObject.GetComponent<ClickableTK2DSpriteButton>().WasButtonHit())
                         {
@@ -449,7 +449,7 @@ public class IngameField : MonoBehaviour
 
     bool IsThereA7thOnBottom()
     {
-        for ( int i = 0; i < 11; ++i )
+        for ( int i = 0; i < GlobalDefines.NUMBER_OF_COLS; ++i )
         {
             // Row 0 is the bottom row.
             if ( m_Elements[i,0].GetElementType() == 7 )
@@ -537,9 +537,9 @@ public class IngameField : MonoBehaviour
         bool statusChanged = false;
 
         // Checking if a status change occured
-        for (int i = 0; i < 11; ++i)
+        for (int i = 0; i < GlobalDefines.NUMBER_OF_COLS; ++i)
         {
-            for (int j = 0; j < 9; ++j)
+            for (int j = 0; j < GlobalDefines.NUMBER_OF_ROWS; ++j)
             {
                 if (!m_Elements[i, j].IsResting())
                 {
@@ -568,9 +568,9 @@ public class IngameField : MonoBehaviour
             // Check again where a status change occured after resting elements,
             // which came from three-match-deletion,
             // would produce false status change in last loop
-            for (int i = 0; i < 11; ++i)
+            for (int i = 0; i < GlobalDefines.NUMBER_OF_COLS; ++i)
             {
-                for (int j = 0; j < 9; ++j)
+                for (int j = 0; j < GlobalDefines.NUMBER_OF_ROWS; ++j)
                 {
                     m_ElementIsResting[i, j] = m_Elements[i, j].IsResting();
                 }
@@ -609,9 +609,9 @@ public class IngameField : MonoBehaviour
     public void MakeReset()
     {
         // Delete elements
-        for (int i = 0; i < 11; ++i)
+        for (int i = 0; i < GlobalDefines.NUMBER_OF_COLS; ++i)
         {
-            for (int j = 0; j < 9; ++j)
+            for (int j = 0; j < GlobalDefines.NUMBER_OF_ROWS; ++j)
             {
                 // Immediate destruction removes the old objects within this call, before
                 // CreateField builds new elements with the same names.
@@ -641,9 +641,9 @@ public class IngameField : MonoBehaviour
         if (m_HistoryIndex > 1)
         {
             // Delete elements
-            for (int i = 0; i < 11; ++i)
+            for (int i = 0; i < GlobalDefines.NUMBER_OF_COLS; ++i)
             {
-                for (int j = 0; j < 9; ++j)
+                for (int j = 0; j < GlobalDefines.NUMBER_OF_ROWS; ++j)
                 {
                     GameObject.DestroyImmediate(m_Elements[i, j].gameObject);
 
@@ -653,7 +653,7 @@ public class IngameField : MonoBehaviour
                     // Cells are 68 units apart, centred on the frame. Column 0 sits at x -340 and
                     // column 10 at x 340; row 0 sits at y -272 and row 8 at y 272. The small z
                     // offset grows with i * j to layer overlapping sprites.
-                    newElement.transform.localPosition = new Vector3((float)(-340 + 68 * i), (float)(-272 + 68 * j), 0.001f * (i * j));
+                    newElement.transform.localPosition = new Vector3(GlobalDefines.FIRST_COL_X_POS + GlobalDefines.COL_SPACING * i, GlobalDefines.FIRST_ROW_Y_POS + GlobalDefines.ROW_SPACING * j, 0.001f * (i * j));
                     // The element is rebuilt from the stored copy rather than reused, because the
                     // live objects were destroyed just above.
                     newElement.GetComponent<IngameElement>().MakeCopyFrom(m_ElementsHistory[m_HistoryIndex - 1, i, j]);
@@ -680,11 +680,11 @@ public class IngameField : MonoBehaviour
     {
         // The history holds up to 5 boards. When full, slots 1..4 move down to 0..3 and the new
         // board goes into slot 4, so the oldest is dropped and the count stays at 5.
-        if (m_HistoryIndex < 5)
+        if (m_HistoryIndex < GlobalDefines.NUMBER_OF_UNDOS)
         {
-            for (int i = 0; i < 11; ++i)
+            for (int i = 0; i < GlobalDefines.NUMBER_OF_COLS; ++i)
             {
-                for (int j = 0; j < 9; ++j)
+                for (int j = 0; j < GlobalDefines.NUMBER_OF_ROWS; ++j)
                 {
                     m_ElementsHistory[m_HistoryIndex, i, j] = m_Elements[i, j].Clone();
                 }
@@ -695,18 +695,18 @@ public class IngameField : MonoBehaviour
         {
             for (int i = 0; i < 4; ++i)
             {
-                for (int j = 0; j < 11; ++j)
+                for (int j = 0; j < GlobalDefines.NUMBER_OF_COLS; ++j)
                 {
-                    for (int k = 0; k < 9; ++k)
+                    for (int k = 0; k < GlobalDefines.NUMBER_OF_ROWS; ++k)
                     {
                         m_ElementsHistory[i, j, k] = m_ElementsHistory[i + 1, j, k];
                     }
                 }
             }
 
-            for (int i = 0; i < 11; ++i)
+            for (int i = 0; i < GlobalDefines.NUMBER_OF_COLS; ++i)
             {
-                for (int j = 0; j < 9; ++j)
+                for (int j = 0; j < GlobalDefines.NUMBER_OF_ROWS; ++j)
                 {
                     m_ElementsHistory[m_HistoryIndex - 1, i, j] = m_Elements[i, j].Clone();
                 }
@@ -722,10 +722,10 @@ public class IngameField : MonoBehaviour
         int numSeventhMatched = 0;
 
         // Stores the m_Elements that need to be deleted (colums)
-        bool[,] deleteCols = new bool[11, 9];
+        bool[,] deleteCols = new bool[GlobalDefines.NUMBER_OF_COLS, GlobalDefines.NUMBER_OF_ROWS];
 
         // Stores the m_Elements that need to be deleted (rows)
-        bool[,] deleteRows = new bool[11, 9];
+        bool[,] deleteRows = new bool[GlobalDefines.NUMBER_OF_COLS, GlobalDefines.NUMBER_OF_ROWS];
 
         // Bomb additional info
         bool rowShouldBeBombRed = false;
@@ -734,9 +734,9 @@ public class IngameField : MonoBehaviour
         bool rowShouldBeBombYellow = false;
 
         // Reset arrays
-        for (int i = 0; i < 11; ++i)
+        for (int i = 0; i < GlobalDefines.NUMBER_OF_COLS; ++i)
         {
-            for (int j = 0; j < 9; ++j)
+            for (int j = 0; j < GlobalDefines.NUMBER_OF_ROWS; ++j)
             {
                 deleteCols[i, j] = false;
                 deleteRows[i, j] = false;
@@ -744,9 +744,9 @@ public class IngameField : MonoBehaviour
         }
 
         // Check for three consecutive m_Elements
-        for (int i = 0; i < 11; ++i)
+        for (int i = 0; i < GlobalDefines.NUMBER_OF_COLS; ++i)
         {
-            for (int j = 0; j < 9; ++j)
+            for (int j = 0; j < GlobalDefines.NUMBER_OF_ROWS; ++j)
             {
                 // Adjacent matched elements (including origin)
                 int adjacentElements = 1;
@@ -787,7 +787,7 @@ public class IngameField : MonoBehaviour
                     for (int k = 1; k < 3; ++k)
                     {
                         // Don't leave the array boundaries
-                        if (i + k < 11)
+                        if (i + k < GlobalDefines.NUMBER_OF_COLS)
                         {
                             // Are the m_Elements also resting
                             if (m_Elements[i + k, j].IsResting() == true &&
@@ -957,7 +957,7 @@ public class IngameField : MonoBehaviour
                         if (m_Elements[i, j].GetElementType() == IngameElement.ELEM_IDX_GLOWING_RED)
                         {
                             // Clear Row
-                            for (int k = 0; k < 11; ++k)
+                            for (int k = 0; k < GlobalDefines.NUMBER_OF_COLS; ++k)
                             {
                                 deleteCols[k, j] = true;
                             }
@@ -1055,7 +1055,7 @@ public class IngameField : MonoBehaviour
                     for (int k = 1; k < 3; ++k)
                     {
                         // Don't leave the array boundaries
-                        if (j + k < 9)
+                        if (j + k < GlobalDefines.NUMBER_OF_ROWS)
                         {
                             // Are the m_Elements also resting
                             if (m_Elements[i, j + k].IsResting() == true &&
@@ -1224,7 +1224,7 @@ public class IngameField : MonoBehaviour
                         if (m_Elements[i, j].GetElementType() == IngameElement.ELEM_IDX_GLOWING_RED)
                         {
                             // Clear Column
-                            for (int k = 0; k < 9; ++k)
+                            for (int k = 0; k < GlobalDefines.NUMBER_OF_ROWS; ++k)
                             {
                                 deleteCols[i, k] = true;
                             }
@@ -1295,9 +1295,9 @@ public class IngameField : MonoBehaviour
         }
 
         // Special Treatment for Bomb special elements
-        for (int i = 0; i < 11; ++i)
+        for (int i = 0; i < GlobalDefines.NUMBER_OF_COLS; ++i)
         {
-            for (int j = 0; j < 9; ++j)
+            for (int j = 0; j < GlobalDefines.NUMBER_OF_ROWS; ++j)
             {
                 // Dynamite-Combo (Blue)
                 if (rowShouldBeBombBlue)
@@ -1341,9 +1341,9 @@ public class IngameField : MonoBehaviour
         bool boom = false;
 
         // Now delete all marked m_Elements
-        for (int i = 0; i < 11; ++i)
+        for (int i = 0; i < GlobalDefines.NUMBER_OF_COLS; ++i)
         {
-            for (int j = 0; j < 9; ++j)
+            for (int j = 0; j < GlobalDefines.NUMBER_OF_ROWS; ++j)
             {
                 if (deleteCols[i, j] == true)
                 {
@@ -1414,10 +1414,10 @@ public class IngameField : MonoBehaviour
         }
 
         // Spawn new m_Elements
-        for (int i = 0; i < 11; ++i)
+        for (int i = 0; i < GlobalDefines.NUMBER_OF_COLS; ++i)
         {
             int amountDeleted = 0;
-            for (int j = 0; j < 9; ++j)
+            for (int j = 0; j < GlobalDefines.NUMBER_OF_ROWS; ++j)
             {
                 if (deleteCols[i, j] == true)
                 {
@@ -1466,9 +1466,9 @@ public class IngameField : MonoBehaviour
     bool UpdateElementsThatMayBeSwapped()
     {
         // Horizontal search
-        for (int i = 0; i < 11; ++i)
+        for (int i = 0; i < GlobalDefines.NUMBER_OF_COLS; ++i)
         {
-            for (int j = 0; j < 9; ++j)
+            for (int j = 0; j < GlobalDefines.NUMBER_OF_ROWS; ++j)
             {
                 // We search in + x direction
                 if (i + 2 <= 10)
@@ -1619,15 +1619,15 @@ public class IngameField : MonoBehaviour
 
     private void InitiateElements()
     {
-        for (int i = 0; i < 11; ++i)
+        for (int i = 0; i < GlobalDefines.NUMBER_OF_COLS; ++i)
         {
-            for (int j = 0; j < 9; ++j)
+            for (int j = 0; j < GlobalDefines.NUMBER_OF_ROWS; ++j)
             {
                 // Initiates elements, and sets the type to 0 (invisible)
                 GameObject newElement = (GameObject)Instantiate(ElementPrefab);
                 newElement.name = "Ingame_Element_" + i + "_" + j;
                 newElement.transform.parent = IngameFrame.transform;
-                newElement.transform.localPosition = new Vector3((float)(-340 + 68 * i), (float)(-272 + 68 * j), 0.001f * (i * j));
+                newElement.transform.localPosition = new Vector3(GlobalDefines.FIRST_COL_X_POS + GlobalDefines.COL_SPACING * i, GlobalDefines.FIRST_ROW_Y_POS + GlobalDefines.ROW_SPACING * j, 0.001f * (i * j));
                 newElement.GetComponent<IngameElement>().SetElementType(IngameElement.ELEM_IDX_NONE);
                 m_Elements[i, j] = newElement.GetComponent<IngameElement>();
                 m_ElementIsResting[i, j] = true;
@@ -1656,9 +1656,9 @@ public class IngameField : MonoBehaviour
         m_IsIngame = false;
 
         // Stop falling
-        for (int i = 0; i < 11; ++i)
+        for (int i = 0; i < GlobalDefines.NUMBER_OF_COLS; ++i)
         {
-            for (int j = 0; j < 9; ++j)
+            for (int j = 0; j < GlobalDefines.NUMBER_OF_ROWS; ++j)
             {
                 // Every element is stopped so that nothing keeps falling after the game ends.
                 m_Elements[i, j].StopExisting();
@@ -1727,9 +1727,9 @@ public class IngameField : MonoBehaviour
         InitiateElements();
 
         // Create randomly m_Elements in an 11x9 grid
-        for (int i = 0; i < 11; ++i)
+        for (int i = 0; i < GlobalDefines.NUMBER_OF_COLS; ++i)
         {
-            for (int j = 0; j < 9; ++j)
+            for (int j = 0; j < GlobalDefines.NUMBER_OF_ROWS; ++j)
             {
                 // 7th special case for get_you_seventh 
                 if (m_CurrentGameMode.GetObjective() == 11)
@@ -1766,7 +1766,7 @@ public class IngameField : MonoBehaviour
         newElement.transform.parent = IngameFrame.transform;
         // Spawn height is the slot's row plus the number of deleted cells, so the element starts
         // above the board. Row 8 with 2 deletions gives y = -272 + 68 * 10 = 408.
-        newElement.transform.localPosition = new Vector3((float)(-340 + 68 * col), (float)(-272 + 68 * (row + deletedRowsUnderneath)), 0.001f * (col * row));
+        newElement.transform.localPosition = new Vector3(GlobalDefines.FIRST_COL_X_POS + GlobalDefines.COL_SPACING * col, GlobalDefines.FIRST_ROW_Y_POS + GlobalDefines.ROW_SPACING * (row + deletedRowsUnderneath), 0.001f * (col * row));
 
         if (m_CurrentGameMode.MayNewElementsFallIn())
         {
@@ -1810,7 +1810,7 @@ public class IngameField : MonoBehaviour
         // Has white tiles at all?
         if (m_CurrentGameMode.HasBack())
         {
-            for (int i = 0; i < 9; ++i)
+            for (int i = 0; i < GlobalDefines.NUMBER_OF_ROWS; ++i)
             {
                 GameObject rowObject = GameObject.Find("Row_" + i);
                 for (int j = 0; j < rowObject.transform.GetChildCount(); ++j)
@@ -1828,7 +1828,7 @@ public class IngameField : MonoBehaviour
         // Has white tiles at all?
         if (m_CurrentGameMode.HasBack())
         {
-            for (int i = 0; i < 9; ++i)
+            for (int i = 0; i < GlobalDefines.NUMBER_OF_ROWS; ++i)
             {
                 GameObject rowObject = GameObject.Find("Row_" + i);
                 for (int j = 0; j < rowObject.transform.GetChildCount(); ++j)
@@ -1843,7 +1843,7 @@ public class IngameField : MonoBehaviour
         }
         else
         {
-            for (int i = 0; i < 9; ++i)
+            for (int i = 0; i < GlobalDefines.NUMBER_OF_ROWS; ++i)
             {
                 GameObject rowObject = GameObject.Find("Row_" + i);
                 for (int j = 0; j < rowObject.transform.GetChildCount(); ++j)
@@ -1864,9 +1864,9 @@ public class IngameField : MonoBehaviour
         m_NumberOfLocks = 0;
         m_NumberOfWhiteTiles = 0;
 
-        for (int i = 0; i < 11; ++i)
+        for (int i = 0; i < GlobalDefines.NUMBER_OF_COLS; ++i)
         {
-            for (int j = 0; j < 9; ++j)
+            for (int j = 0; j < GlobalDefines.NUMBER_OF_ROWS; ++j)
             {
                 // Type 0 is an empty cell. Every other type, rocks and padlocks included, counts
                 // as an element for objectives 5 and 9.
@@ -1916,7 +1916,7 @@ public class IngameField : MonoBehaviour
             // Passing map file from bottom left to opper right
             // But starting from top left in mapReader
             // Looping through colunms from left to right and, inside, rows reversely
-            for (int i = 0; i < 11; ++i)
+            for (int i = 0; i < GlobalDefines.NUMBER_OF_COLS; ++i)
             {
                 // The map lists column by column, each column from the top row down, one integer
                 // per line: 99 lines for 11 x 9 cells. A missing or non-numeric line makes
@@ -1976,7 +1976,7 @@ public class IngameField : MonoBehaviour
         // three.
         for (int i = 1; i < 3; ++i)
         {
-            if (continueComparing && col + i < 11)
+            if (continueComparing && col + i < GlobalDefines.NUMBER_OF_COLS)
             {
                 if (m_Elements[col + i, row].GetElementType() == elemIdx)
                 {
@@ -2021,7 +2021,7 @@ public class IngameField : MonoBehaviour
         continueComparing = true;
         for (int i = 1; i < 3; ++i)
         {
-            if (continueComparing && row + i < 9)
+            if (continueComparing && row + i < GlobalDefines.NUMBER_OF_ROWS)
             {
                 if (m_Elements[col, row + i].GetElementType() == elemIdx)
                 {
