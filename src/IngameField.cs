@@ -366,7 +366,7 @@ public class IngameField : MonoBehaviour
             if ( m_TimesUpTextShown )
             {
                 // The time-up text shows for 3 seconds before the retry and score pop-up fades in.
-                if ( Time.time - m_TimesUpTextTimeSave > 3.0f )
+                if ( Time.time - m_TimesUpTextTimeSave > GlobalDefines.TIME_TO_SHOW_TIMESUP_TEXT )
                 {
                     m_TimesUpText.renderer.enabled = false;
                     m_TimesUpTextShown = false;
@@ -411,7 +411,7 @@ public class IngameField : MonoBehaviour
         // Tracker lag: Prevent instant winning if objective is solved
         // by simply making an last-second user move
         // Therefore: Give 0.3 seconds delay for finishing
-        if (Time.time - m_LastActionTime < 0.3f) return false;
+        if (Time.time - m_LastActionTime < GlobalDefines.TIME_TO_WAIT_BEFORE_INGAME_FINISHED) return false;
 
         // Getting objective
         bool finished = GetObjectiveFinished();
@@ -496,7 +496,7 @@ public class IngameField : MonoBehaviour
         if (!m_CurrentGameMode.UndoResetEnabled())
         {
             // The no-moves text stays visible for 2 seconds after a reshuffle.
-            if (m_NoMovesTextShown && Time.time - m_NoMovesTextTimeSave > 2)
+            if (m_NoMovesTextShown && Time.time - m_NoMovesTextTimeSave > GlobalDefines.TIME_TO_SHOW_NO_MOVES_TEXT)
             {
                 m_NoMovesTextShown = false;
 
@@ -508,7 +508,7 @@ public class IngameField : MonoBehaviour
             // board has been idle 0.3 s. The match counters are saved around MakeReset because
             // CreateField zeroes them through ResetField, so progress survives the reshuffle; nor
             // is it taken for a retry, which restarts the arcade count.
-            if (!m_ElementSwappingPossible && Time.time - m_LastActionTime > 0.3f)
+            if (!m_ElementSwappingPossible && Time.time - m_LastActionTime > GlobalDefines.TIME_TO_WAIT_BEFORE_RESETTING_FIELD)
             {
                 int backupNumberOfMatches = m_MatchedElements;
                 int backupNumber7thMatches = m_Matched7thElements;
@@ -1600,7 +1600,7 @@ public class IngameField : MonoBehaviour
     /// </summary>
     void AddOneStopWatchToTime()
     {
-        m_TimeBarStartTime += 10.0f;
+        m_TimeBarStartTime += GlobalDefines.TIME_INC_PER_STOPWATCH;
         if ( m_TimeBarStartTime > Time.time )
         {
             m_TimeBarStartTime = Time.time;
@@ -2198,7 +2198,7 @@ public class IngameField : MonoBehaviour
     {
         // m_Elements may be swapped and user needs hint
         if (m_CurrentGameMode.HasHint() && m_ElementSwappingPossible == true &&
-            !m_HintShowing && Time.time - m_LastActionTime > 3.1f)
+            !m_HintShowing && Time.time - m_LastActionTime > GlobalDefines.TIME_TO_SHOW_HINT)
         {
             // Remove old one
             if (m_HintHighlighter != null)
