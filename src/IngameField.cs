@@ -452,7 +452,7 @@ public class IngameField : MonoBehaviour
         for ( int i = 0; i < GlobalDefines.NUMBER_OF_COLS; ++i )
         {
             // Row 0 is the bottom row.
-            if ( m_Elements[i,0].GetElementType() == 7 )
+            if ( m_Elements[i,0].GetElementType() == IngameElement.ELEM_IDX_GREY_PENTAGON )
                 return true;
         }
         return false;
@@ -752,7 +752,7 @@ public class IngameField : MonoBehaviour
                 int adjacentElements = 1;
 
                 // Is the Element energized?
-                if (m_Elements[i, j].GetElementType() != 0 &&
+                if (m_Elements[i, j].GetElementType() != IngameElement.ELEM_IDX_NONE &&
                     m_Elements[i, j].GetElementType() != IngameElement.ELEM_IDX_ROCK &&
                     m_Elements[i, j].GetElementType() != IngameElement.ELEM_IDX_PADLOCK &&
                     m_Elements[i, j].IsResting() == true)
@@ -768,7 +768,7 @@ public class IngameField : MonoBehaviour
                         {
                             // Are the m_Elements also resting
                             if (m_Elements[i - k, j].IsResting() == true &&
-                                m_Elements[i - k, j].GetElementType() != 0 &&
+                                m_Elements[i - k, j].GetElementType() != IngameElement.ELEM_IDX_NONE &&
                                 m_Elements[i - k, j].GetElementType() == m_Elements[i, j].GetElementType())
                             {
                                 // They are fine, count
@@ -791,7 +791,7 @@ public class IngameField : MonoBehaviour
                         {
                             // Are the m_Elements also resting
                             if (m_Elements[i + k, j].IsResting() == true &&
-                                m_Elements[i + k, j].GetElementType() != 0 &&
+                                m_Elements[i + k, j].GetElementType() != IngameElement.ELEM_IDX_NONE &&
                                 m_Elements[i + k, j].GetElementType() == m_Elements[i, j].GetElementType())
                             {
                                 ++adjacentElements;
@@ -811,7 +811,7 @@ public class IngameField : MonoBehaviour
                     if (adjacentElements >= 3)
                     {
                         ++numOfMatchedElements;
-                        if (m_Elements[i, j].GetElementType() == 7)
+                        if (m_Elements[i, j].GetElementType() == IngameElement.ELEM_IDX_GREY_PENTAGON)
                         {
                             ++numSeventhMatched;
                         }
@@ -1035,7 +1035,7 @@ public class IngameField : MonoBehaviour
                         {
                             // Are the m_Elements also resting
                             if (m_Elements[i, j - k].IsResting() == true &&
-                                m_Elements[i, j - k].GetElementType() != 0 &&
+                                m_Elements[i, j - k].GetElementType() != IngameElement.ELEM_IDX_NONE &&
                                 m_Elements[i, j - k].GetElementType() == m_Elements[i, j].GetElementType())
                             {
                                 // They are fine, count
@@ -1059,7 +1059,7 @@ public class IngameField : MonoBehaviour
                         {
                             // Are the m_Elements also resting
                             if (m_Elements[i, j + k].IsResting() == true &&
-                                m_Elements[i, j + k].GetElementType() != 0 &&
+                                m_Elements[i, j + k].GetElementType() != IngameElement.ELEM_IDX_NONE &&
                                 m_Elements[i, j + k].GetElementType() == m_Elements[i, j].GetElementType())
                             {
                                 ++adjacentElements;
@@ -1078,7 +1078,7 @@ public class IngameField : MonoBehaviour
                     if (adjacentElements >= 3)
                     {
                         ++numOfMatchedElements;
-                        if (m_Elements[i, j].GetElementType() == 7)
+                        if (m_Elements[i, j].GetElementType() == IngameElement.ELEM_IDX_GREY_PENTAGON)
                         {
                             ++numSeventhMatched;
                         }
@@ -1870,7 +1870,7 @@ public class IngameField : MonoBehaviour
             {
                 // Type 0 is an empty cell. Every other type, rocks and padlocks included, counts
                 // as an element for objectives 5 and 9.
-                if (m_Elements[i, j].GetElementType() != 0)
+                if (m_Elements[i, j].GetElementType() != IngameElement.ELEM_IDX_NONE)
                 {
                     ++m_NumberOfElements;
                 }
@@ -2056,7 +2056,7 @@ public class IngameField : MonoBehaviour
         }
 
         // Is there an actual m_Elements marked
-        if (m_Elements[chosenIdxCol, chosenIdxRow].GetElementType() == 0)
+        if (m_Elements[chosenIdxCol, chosenIdxRow].GetElementType() == IngameElement.ELEM_IDX_NONE)
         {
             return;
         }
@@ -2074,18 +2074,18 @@ public class IngameField : MonoBehaviour
                 // Up
                 if (CheckIfElementsMayBeSwapped(m_ChosenElementCol, m_ChosenElementRow, chosenIdxCol, chosenIdxRow))
                 {
-                    // Each pair of elements gets opposite direction codes (3 with 1, 4 with 2), so
-                    // the two animate toward each other.
-                    m_Elements[m_ChosenElementCol, m_ChosenElementRow].Swap(3);
-                    m_Elements[chosenIdxCol, chosenIdxRow].Swap(1);
+                    // Each pair of elements gets opposite directions, so the two animate toward each
+                    // other.
+                    m_Elements[m_ChosenElementCol, m_ChosenElementRow].Swap(GlobalDefines.DIRECTION_S);
+                    m_Elements[chosenIdxCol, chosenIdxRow].Swap(GlobalDefines.DIRECTION_N);
                     swap = true;
                 }
                 else
                 {
                     // A swap that would not form a line plays an error animation, and the choice
                     // is cleared.
-                    m_Elements[m_ChosenElementCol, m_ChosenElementRow].ShowErrorSwap(3);
-                    m_Elements[chosenIdxCol, chosenIdxRow].ShowErrorSwap(1);
+                    m_Elements[m_ChosenElementCol, m_ChosenElementRow].ShowErrorSwap(GlobalDefines.DIRECTION_S);
+                    m_Elements[chosenIdxCol, chosenIdxRow].ShowErrorSwap(GlobalDefines.DIRECTION_N);
                     errorSwap = true;
                 }
             }
@@ -2095,14 +2095,14 @@ public class IngameField : MonoBehaviour
                 // Down
                 if (CheckIfElementsMayBeSwapped(m_ChosenElementCol, m_ChosenElementRow, chosenIdxCol, chosenIdxRow))
                 {
-                    m_Elements[m_ChosenElementCol, m_ChosenElementRow].Swap(1);
-                    m_Elements[chosenIdxCol, chosenIdxRow].Swap(3);
+                    m_Elements[m_ChosenElementCol, m_ChosenElementRow].Swap(GlobalDefines.DIRECTION_N);
+                    m_Elements[chosenIdxCol, chosenIdxRow].Swap(GlobalDefines.DIRECTION_S);
                     swap = true;
                 }
                 else
                 {
-                    m_Elements[m_ChosenElementCol, m_ChosenElementRow].ShowErrorSwap(1);
-                    m_Elements[chosenIdxCol, chosenIdxRow].ShowErrorSwap(3);
+                    m_Elements[m_ChosenElementCol, m_ChosenElementRow].ShowErrorSwap(GlobalDefines.DIRECTION_N);
+                    m_Elements[chosenIdxCol, chosenIdxRow].ShowErrorSwap(GlobalDefines.DIRECTION_S);
                     errorSwap = true;
                 }
             }
@@ -2114,14 +2114,14 @@ public class IngameField : MonoBehaviour
                 // Right
                 if (CheckIfElementsMayBeSwapped(m_ChosenElementCol, m_ChosenElementRow, chosenIdxCol, chosenIdxRow))
                 {
-                    m_Elements[m_ChosenElementCol, m_ChosenElementRow].Swap(4);
-                    m_Elements[chosenIdxCol, chosenIdxRow].Swap(2);
+                    m_Elements[m_ChosenElementCol, m_ChosenElementRow].Swap(GlobalDefines.DIRECTION_W);
+                    m_Elements[chosenIdxCol, chosenIdxRow].Swap(GlobalDefines.DIRECTION_E);
                     swap = true;
                 }
                 else
                 {
-                    m_Elements[m_ChosenElementCol, m_ChosenElementRow].ShowErrorSwap(4);
-                    m_Elements[chosenIdxCol, chosenIdxRow].ShowErrorSwap(2);
+                    m_Elements[m_ChosenElementCol, m_ChosenElementRow].ShowErrorSwap(GlobalDefines.DIRECTION_W);
+                    m_Elements[chosenIdxCol, chosenIdxRow].ShowErrorSwap(GlobalDefines.DIRECTION_E);
                     errorSwap = true;
                 }
             }
@@ -2131,14 +2131,14 @@ public class IngameField : MonoBehaviour
                 // Left
                 if (CheckIfElementsMayBeSwapped(m_ChosenElementCol, m_ChosenElementRow, chosenIdxCol, chosenIdxRow))
                 {
-                    m_Elements[m_ChosenElementCol, m_ChosenElementRow].Swap(2);
-                    m_Elements[chosenIdxCol, chosenIdxRow].Swap(4);
+                    m_Elements[m_ChosenElementCol, m_ChosenElementRow].Swap(GlobalDefines.DIRECTION_E);
+                    m_Elements[chosenIdxCol, chosenIdxRow].Swap(GlobalDefines.DIRECTION_W);
                     swap = true;
                 }
                 else
                 {
-                    m_Elements[m_ChosenElementCol, m_ChosenElementRow].ShowErrorSwap(2);
-                    m_Elements[chosenIdxCol, chosenIdxRow].ShowErrorSwap(4);
+                    m_Elements[m_ChosenElementCol, m_ChosenElementRow].ShowErrorSwap(GlobalDefines.DIRECTION_E);
+                    m_Elements[chosenIdxCol, chosenIdxRow].ShowErrorSwap(GlobalDefines.DIRECTION_W);
                     errorSwap = true;
                 }
             }
