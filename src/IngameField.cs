@@ -467,10 +467,10 @@ public class IngameField : MonoBehaviour
             case POINTBAR_ALLMATCHES:
                  // The bar fill is progress toward the target. Matching 12 lines with a target of
                  // 40 shows 0.3.
-                 m_PointBar.ChangePercentage((float)m_MatchedElements / (float)m_CurrentGameMode.GetTargetAmount());
+                 m_PointBar.ChangePercentage((float)m_MatchedElements / m_CurrentGameMode.GetTargetAmount());
                  break;
             case POINTBAR_7THMATCHES:
-                m_PointBar.ChangePercentage((float)m_Matched7thElements / (float)m_CurrentGameMode.GetTargetAmount());
+                m_PointBar.ChangePercentage((float)m_Matched7thElements / m_CurrentGameMode.GetTargetAmount());
                 break;
             case POINTBAR_HIDDEN: default: break;
         }
@@ -1405,8 +1405,7 @@ public class IngameField : MonoBehaviour
                         // Rows are walked upward, so the target slot j - amountDeletedUnderneath
                         // has already been emptied by a deletion or vacated by an element that
                         // moved down earlier. Nothing still needed is overwritten.
-                        IngameElement i_E = m_Elements[i, j];
-                        m_Elements[i, j - amountDeletedUnderneath] = i_E;
+                        m_Elements[i, j - amountDeletedUnderneath] = m_Elements[i, j];
                         m_Elements[i, j - amountDeletedUnderneath].StartFallingDown(amountDeletedUnderneath);
                     }
                 }
@@ -2340,9 +2339,9 @@ public class IngameField : MonoBehaviour
 
 
         // Create element (depending on mode)    
-        int tInt = (int)tableOfElements.ToArray()[UnityEngine.Random.Range(0, elemNum)];
+        int elementIdx = (int)tableOfElements.ToArray()[UnityEngine.Random.Range(0, elemNum)];
         // The single dynamite entry is then split evenly into the four colours, 25% each.
-        if (tInt == IngameElement.ELEM_IDX_DYNAMITE_RED)
+        if (elementIdx == IngameElement.ELEM_IDX_DYNAMITE_RED)
         {
             // Depending on chance, return a different kind of nitro
             float chance = UnityEngine.Random.value;
@@ -2361,7 +2360,7 @@ public class IngameField : MonoBehaviour
             return IngameElement.ELEM_IDX_DYNAMITE_YELLOW;
         }
 
-        return tInt;
+        return elementIdx;
     }
 
     // Refreshs sprite by setting its id and animations
