@@ -87,7 +87,7 @@ public class StoryScene : System.ICloneable
 		m_HotSpot_H = 0;
 		// Always six slots, matching the six hotspot blocks a scene file must contain and the
 		// INPUT_1 to INPUT_6 choices.
-		m_HotSpots = new HotSpot[6];
+		m_HotSpots = new HotSpot[GlobalDefines.MAXHotspots];
 		
 		m_LevelToLoad = string.Empty;
 		m_GameMode = null;
@@ -102,7 +102,7 @@ public class StoryScene : System.ICloneable
 	
 		// Placeholder until a file is loaded or a mode is activated; every load path overwrites
 		// it.
-		m_LayoutType = 4000;
+		m_LayoutType = GlobalDefines.STORYSCENE_UNDEFINED;
 		m_InputSave = GameStatistics.INPUT_CLICK;
 		
 		m_IsInCorridor = false;
@@ -135,9 +135,7 @@ public class StoryScene : System.ICloneable
 		
 		m_LayoutType = GameStatistics.LAYOUT_INGAME;
 		
-		StoryScene newScene = this.Clone();
-		
-		return newScene;
+		return this.Clone();
 	}
 	
 	/// <summary>
@@ -156,9 +154,7 @@ public class StoryScene : System.ICloneable
 		
 		m_LayoutType = GameStatistics.LAYOUT_INGAME;
 		
-		StoryScene newScene = this.Clone();
-		
-		return newScene;
+		return this.Clone();
 	}
 	
 	public StoryScene GetSceneCopyWithStartedGameMode () {
@@ -212,7 +208,7 @@ public class StoryScene : System.ICloneable
 		
 		m_HotSpot_W = 0;
 		m_HotSpot_H = 0;
-		m_HotSpots = new HotSpot[6];
+		m_HotSpots = new HotSpot[GlobalDefines.MAXHotspots];
 		
 		m_LoadedSubtitleText = string.Empty;
 		m_LoadedHint0Text = string.Empty;
@@ -277,7 +273,7 @@ public class StoryScene : System.ICloneable
 		
 		m_HotSpot_W = 0;
 		m_HotSpot_H = 0;
-		m_HotSpots = new HotSpot[6];
+		m_HotSpots = new HotSpot[GlobalDefines.MAXHotspots];
 		
 		m_LoadedSubtitleText = string.Empty;
 		m_LoadedHint0Text = string.Empty;
@@ -452,7 +448,7 @@ public class StoryScene : System.ICloneable
 			//HotSpot_Y1 = ? line
 			//GoToSceneTo_1 = ? line
 			//GoToGameTo_1 = ? line
-			for(int i = 0;i<6;i++) {
+			for(int i = 0;i<GlobalDefines.MAXHotspots;i++) {
 				line = textReader.ReadLine();
 				m_HotSpots[i].X = int.Parse(line.Split ('=')[1]);
 				
@@ -557,7 +553,7 @@ public class StoryScene : System.ICloneable
 		
 		m_HotSpot_W = 0;
 		m_HotSpot_H = 0;
-		m_HotSpots = new HotSpot[6];
+		m_HotSpots = new HotSpot[GlobalDefines.MAXHotspots];
 		
 		m_LoadedSubtitleText = string.Empty;
 		m_LoadedHint0Text = string.Empty;
@@ -751,9 +747,7 @@ public class StoryScene : System.ICloneable
 	}
 	
 	public Vector2 GetHotSpotWidthAndHeight() {
-		Vector2 size = new Vector2(m_HotSpot_W, m_HotSpot_H);
-		
-		return size;
+		return new Vector2(m_HotSpot_W, m_HotSpot_H);
 	}
 	
 	public Vector2 GetHotSpotPosition(int hotSpotId) {
