@@ -30,7 +30,7 @@ public class PlayerProfile {
 		
 		m_MusicOn = true;
 		m_SoundOn = true;
-		m_Language = 6000;
+		m_Language = GlobalDefines.Language_English;
 		
 		// Sixteen trophy slots. SaveProfile and LoadProfile loop over exactly 16, so changing the
 		// size means changing all four loops.
@@ -143,10 +143,10 @@ public class PlayerProfile {
 		}
 		
 		// GetInt returns 0 for a missing key, so a stored language of 0 can't be told apart from
-		// none and becomes 6000.
+		// none and becomes English.
 		m_Language = PlayerPrefs.GetInt("Profile_" + additionalIdx + "_Language");
 		if (m_Language == 0) {
-			m_Language = 6000;
+			m_Language = GlobalDefines.Language_English;
 		}
 		for (int i=0; i<16; ++i) {
 			if (PlayerPrefs.GetInt("Profile_" + additionalIdx + "_Trophy_" + i) == 1) {
@@ -170,7 +170,7 @@ public class PlayerProfile {
 		
 		m_MusicOn = true;
 		m_SoundOn = true;
-		m_Language = 6000;
+		m_Language = GlobalDefines.Language_English;
 		
 		m_TrophiesWon = new bool[16];
 		for (int i=0; i<16; ++i) {
