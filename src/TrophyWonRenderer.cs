@@ -53,7 +53,7 @@ public class TrophyWonRenderer : MonoBehaviour {
 	
 	void NowReallyStartShowing() {
 		// IDs below 15 have their own sprite; the rest use the blank one.
-		if(m_TrophyID<15) {
+		if(m_TrophyID<GlobalDefines.Trophy_Count) {
 			gameObject.transform.FindChild("TrophyWon_Image").GetComponent<tk2dSprite>().spriteId = gameObject.transform.FindChild("TrophyWon_Image").GetComponent<tk2dSprite>().GetSpriteIdByName("Trophy_"+m_TrophyID);
 		}
 		else {
@@ -63,11 +63,11 @@ public class TrophyWonRenderer : MonoBehaviour {
 		
 		// Counts the other pop-ups tagged Respawn, this one included, so each new pop-up is placed
 		// 184 units lower and one step further in Z than the last.
-		int aNumber = GameObject.FindGameObjectsWithTag("Respawn").Length-1;
+		int popUpsBefore = GameObject.FindGameObjectsWithTag("Respawn").Length-1;
 		
 		//create new y coord:
-		gameObject.GetComponent<PopUpScroller>().IncreaseStartAndEndYPos(aNumber*(-184));
-		gameObject.GetComponent<PopUpScroller>().IncreaseStartAndEndZPos(aNumber);
+		gameObject.GetComponent<PopUpScroller>().IncreaseStartAndEndYPos(popUpsBefore*(-184));
+		gameObject.GetComponent<PopUpScroller>().IncreaseStartAndEndZPos(popUpsBefore);
 		
 		gameObject.GetComponent<PopUpScroller>().StartFadingIn();
 	
