@@ -294,7 +294,7 @@ public class GameManager : MonoBehaviour
         TrophyDisplay_Text.EnableWordWrap(true);
         TrophyDisplay_Text.SetWordWrapWidth(250);
 
-        m_BackgroundFeatureShown = 0;
+        m_BackgroundFeatureShown = GlobalDefines.StoryBackgroundFeature_None;
 
         m_TimeSave = 0.0f;
 
@@ -479,9 +479,7 @@ public class GameManager : MonoBehaviour
                     }
                     if( m_Appoxee_Button.WasButtonHit())
                     {
-                        GameObject AM = GameObject.Find("AppoxeeManager");
-                        AppoxeeManager appoxeeManager = AM.GetComponent<AppoxeeManager>();
-                        appoxeeManager.OpenAppoxeeMsgBox();
+                        GameObject.Find("AppoxeeManager").GetComponent<AppoxeeManager>().OpenAppoxeeMsgBox();
                     }
 
                     // Back on the main menu quits the app.
@@ -613,9 +611,7 @@ public class GameManager : MonoBehaviour
                     }
                     if (m_Appoxee_Button.WasButtonHit())
                     {
-                        GameObject AM = GameObject.Find("AppoxeeManager");
-                        AppoxeeManager appoxeeManager = AM.GetComponent<AppoxeeManager>();
-                        appoxeeManager.OpenAppoxeeMsgBox();
+                        GameObject.Find("AppoxeeManager").GetComponent<AppoxeeManager>().OpenAppoxeeMsgBox();
                     }
                 }
                 break;
@@ -760,9 +756,7 @@ public class GameManager : MonoBehaviour
                     }
                     if (m_Appoxee_Button.WasButtonHit())
                     {
-                        GameObject AM = GameObject.Find("AppoxeeManager");
-                        AppoxeeManager appoxeeManager = AM.GetComponent<AppoxeeManager>();
-                        appoxeeManager.OpenAppoxeeMsgBox();
+                        GameObject.Find("AppoxeeManager").GetComponent<AppoxeeManager>().OpenAppoxeeMsgBox();
                     }
                 }
                 break;
@@ -2761,17 +2755,17 @@ public class GameManager : MonoBehaviour
     /// </summary>
     private bool NextGameStateIsInStoryMode()
     {
-        return (m_NextGameState >= 300 && m_NextGameState < 500);
+        return (m_NextGameState >= GlobalDefines.GameState_StoryStart && m_NextGameState < GlobalDefines.GameState_ArcadeStart);
     }
 
     private bool NextGameStateIsInPuzzleMode()
     {
-        return (m_NextGameState >= 600 && m_NextGameState <= 610);
+        return (m_NextGameState >= GlobalDefines.GameState_PuzzleDailyStart && m_NextGameState <= GlobalDefines.GameState_PuzzleDailyTheGame);
     }
 
     private bool NextGameStateIsInArcadeMode()
     {
-        return (m_NextGameState >= 500 && m_NextGameState <= 510);
+        return (m_NextGameState >= GlobalDefines.GameState_ArcadeStart && m_NextGameState <= GlobalDefines.GameState_ArcadeTheGame);
     }
     
     private void FadePopUp(GameObject popUpElement, bool fadeIn)
