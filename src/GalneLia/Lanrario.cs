@@ -305,8 +305,8 @@ namespace GalneLia
 			// IAuthPlugin is checked first, so a plugin that implements both interfaces registers
 			// only for auth. A plugin that implements neither is ignored.
 			if (plugin is IAuthPlugin) {
-				IAuthPlugin legacyPlugin = (IAuthPlugin)plugin;
-				unitySDK.Call ("registerAuthPlugin", provider, new UnityAuthPlugin(legacyPlugin));
+				IAuthPlugin authPlugin = (IAuthPlugin)plugin;
+				unitySDK.Call ("registerAuthPlugin", provider, new UnityAuthPlugin(authPlugin));
 			} else if (plugin is IInvitePlugin) {
 				IInvitePlugin invitePlugin = (IInvitePlugin)plugin;
 				unitySDK.Call ("registerInvitePlugin", provider, new UnityInvitePlugin(invitePlugin));
@@ -401,8 +401,8 @@ namespace GalneLia
 			// Pairs are added one at a time through raw JNI calls to HashMap.put, with the method
 			// ID looked up once. Each String wrapper is disposed after its put, and the map keeps
 			// its own reference.
-			AndroidJavaObject unityPlayer = new AndroidJavaObject("java.util.HashMap");
-			IntPtr methodID = AndroidJNIHelper.GetMethodID(unityPlayer.GetRawClass(), "put", "(Ljava/lang/Object;Ljava/lang/Object;)Ljava/lang/Object;");
+			AndroidJavaObject hashMap = new AndroidJavaObject("java.util.HashMap");
+			IntPtr methodID = AndroidJNIHelper.GetMethodID(hashMap.GetRawClass(), "put", "(Ljava/lang/Object;Ljava/lang/Object;)Ljava/lang/Object;");
 			object[] args = new object[2];
 			foreach (KeyValuePair<String, String> attribute in attributes)
 			{
@@ -412,11 +412,11 @@ namespace GalneLia
 					{
 						args[0] = k;
 						args[1] = v;
-						AndroidJNI.CallObjectMethod(unityPlayer.GetRawObject(), methodID, AndroidJNIHelper.CreateJNIArgArray(args));
+						AndroidJNI.CallObjectMethod(hashMap.GetRawObject(), methodID, AndroidJNIHelper.CreateJNIArgArray(args));
 					}
 				}
 			}
-			return unityPlayer;
+			return hashMap;
 		}
 	}
 }
