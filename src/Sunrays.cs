@@ -60,7 +60,7 @@ public class Sunrays : MonoBehaviour {
 			if(Time.time>m_Sunrays[i].fadeStartingTime+m_Sunrays[i].timeToFade) {
 				m_Sunrays[i].fadingIn = !m_Sunrays[i].fadingIn;
 				m_Sunrays[i].fadeStartingTime = Time.time;
-				m_Sunrays[i].timeToFade = MIN_TIME_TO_FADE + Random.value*(MAX_TIME_TO_FADE-MIN_TIME_TO_FADE);;
+				m_Sunrays[i].timeToFade = MIN_TIME_TO_FADE + Random.value*(MAX_TIME_TO_FADE-MIN_TIME_TO_FADE);
 			}
 			
 			//... in update we need to blend all sunrays...
