@@ -81,7 +81,7 @@ public static class GameScene
 		}
 
 		GameObject trophies = Popup("TrophiesPopUp", -360);
-		for (int i = 0; i < 15; i++)
+		for (int i = 0; i < GlobalDefines.Trophy_Count; i++)
 		{
 			Button("Trophy_" + i, trophies, -400 + 200 * (i % 5), 220 - 130 * (i / 5), 100, 100);
 		}
@@ -132,12 +132,12 @@ public static class GameScene
 			}
 		}
 		Add("Ingame_Elements", ingame, 0, 0);
-		for (int j = 0; j < 9; j++)
+		for (int j = 0; j < GlobalDefines.NUMBER_OF_ROWS; j++)
 		{
-			GameObject row = Add("Row_" + j, ingame, 0, -272 + 68 * j);
-			for (int i = 0; i < 11; i++)
+			GameObject row = Add("Row_" + j, ingame, 0, GlobalDefines.FIRST_ROW_Y_POS + GlobalDefines.ROW_SPACING * j);
+			for (int i = 0; i < GlobalDefines.NUMBER_OF_COLS; i++)
 			{
-				Sprite("WhiteTile_" + i, row, -340 + 68 * i, 0, 68, 68);
+				Sprite("WhiteTile_" + i, row, GlobalDefines.FIRST_COL_X_POS + GlobalDefines.COL_SPACING * i, 0, 68, 68);
 			}
 		}
 		Bar("Ingame_TimeBar", ingame, 200);

@@ -113,7 +113,7 @@ public static class Program
 		foreach (GameObject obj in Host.SceneObjects)
 		{
 			Vector3 p = obj.transform.position;
-			if (obj.renderer == null || !obj.renderer.enabled || p.x < 0 || p.x > 1280 || p.y < 0 || p.y > 720)
+			if (obj.renderer == null || !obj.renderer.enabled || p.x < 0 || p.x > GlobalDefines.RESOLUTION_X || p.y < 0 || p.y > GlobalDefines.RESOLUTION_Y)
 			{
 				continue;
 			}
