@@ -179,7 +179,7 @@ public class SoundManager : MonoBehaviour {
             // Returns early unless the elapsed fraction of the active clip, playback time divided
             // by clip length, has reached this threshold. The active source's clip must be
             // non-null here.
-            if(m_MusicSource1.time/m_MusicSource1.clip.length < MUSIC_VOL)
+            if(m_MusicSource1.time/m_MusicSource1.clip.length < 0.8f)
             {
                 return;
             }
@@ -187,7 +187,7 @@ public class SoundManager : MonoBehaviour {
         
         else
         {
-            if(m_MusicSource2.time/m_MusicSource2.clip.length < MUSIC_VOL)
+            if(m_MusicSource2.time/m_MusicSource2.clip.length < 0.8f)
             {
                 return;
             }
